@@ -12,7 +12,7 @@ namespace ExportISOEXE
         /// </summary>
         /// <param name="input"></param>
         /// <returns></returns>
-        public static double GetRatio(string input)
+        public static double GetRatio(this string input)
         {
             // Null or empty text falls back to the default width factor.
             if (string.IsNullOrEmpty(input))
@@ -55,7 +55,7 @@ namespace ExportISOEXE
         /// </summary>
         /// <param name="input">待检测的字符串</param>
         /// <returns>如果包含中文返回 true，否则返回 false</returns>
-        public static bool ContainsChinese(string input)
+        public static bool ContainsChinese(this string input)
         {
             if (string.IsNullOrEmpty(input))
                 return false;

@@ -1,4 +1,3 @@
-using netDxf.Header;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using System;

@@ -102,7 +102,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
         /// Server root under which each project folder is looked up by ProjectName in
         /// FindIsoTemplate.
         /// </summary>
-        const string servicePath = @"\\192.168.10.21\pdmsdb";
+        string servicePath = AddinConfig.IsoTemplateShare;
         //正则表达式（核心：匹配目标字符串）
         private readonly Regex ProjectRegex = new Regex(@"(FA\d+)", RegexOptions.Compiled);
         public FindIsoTemp(string input)
@@ -112,7 +112,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
             ProjectName = ExtractProjectCode(input);
             if (string.IsNullOrEmpty(ProjectName))
             { 
-                GALLALORCommon.Log.LogHelper.Info("没有找到ProjectName！");
+                RenvaZa.Log.LogHelper.Info("没有找到ProjectName！");
                 // Without a code the fixed folder name "ProjectName" is used, so every input
                 // lacking a code shares one temp folder and one server lookup.
                 ProjectName = "ProjectName";
@@ -126,7 +126,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
             {
                 Directory.CreateDirectory(IsoTempPath);
             }
-            GALLALORCommon.Log.LogHelper.Info("再创建该目录：" + IsoTempPath + "！");
+            RenvaZa.Log.LogHelper.Info("再创建该目录：" + IsoTempPath + "！");
             
         }
 
@@ -152,7 +152,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
             catch (Exception ex)
             {
                 // 捕获正则解析异常，避免程序崩溃
-                GALLALORCommon.Log.LogHelper.Error("ExtractProjectCode()函数出错：",ex);
+                RenvaZa.Log.LogHelper.Error("ExtractProjectCode()函数出错：",ex);
                 return string.Empty;
             }
         }
@@ -199,7 +199,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
                         }
                         catch (Exception ex)
                         {
-                            GALLALORCommon.Log.LogHelper.Error("复制文件出错！", ex);
+                            RenvaZa.Log.LogHelper.Error("复制文件出错！", ex);
                             // A failed copy is logged and the file is left out of the result; the
                             // other files still go through.
                             continue;
@@ -240,7 +240,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
                     string DirName = dirInfo.Name.ToLower();
                     if (DirName.EndsWith("iso"))
                     {
-                        GALLALORCommon.Log.LogHelper.Info("找到iso结尾的文件目录："+DirName + "！");
+                        RenvaZa.Log.LogHelper.Info("找到iso结尾的文件目录："+DirName + "！");
                         foreach (DirectoryInfo childDirInfo in dirInfo.GetDirectories())
                         {
                             string childDirName = childDirInfo.Name.ToLower();
@@ -248,14 +248,14 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
                             // templates; its files are copied flat, without subfolders.
                             if (childDirName.Contains("std"))
                             {
-                                GALLALORCommon.Log.LogHelper.Info("找到包含std的文件目录：" + childDirName + "！");
+                                RenvaZa.Log.LogHelper.Info("找到包含std的文件目录：" + childDirName + "！");
                                 foreach(FileInfo fileInfo in childDirInfo.GetFiles())
                                 {
                                     string somefileInfoPath=Path.Combine(IsoTempPath,fileInfo.Name);
                                     // Copy errors are not caught here, so one failing file stops
                                     // the search and the exception reaches the caller.
                                     File.Copy(fileInfo.FullName, somefileInfoPath, true);
-                                    GALLALORCommon.Log.LogHelper.Info("复制该文件从：" + fileInfo.FullName + "--->>>" + somefileInfoPath + "！");
+                                    RenvaZa.Log.LogHelper.Info("复制该文件从：" + fileInfo.FullName + "--->>>" + somefileInfoPath + "！");
                                     // Add throws on a repeated name, but names within one folder
                                     // are unique, so each file name is added once.
                                     dic_Output.Add(fileInfo.Name, somefileInfoPath);
@@ -270,7 +270,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
             }
             else
             {
-                GALLALORCommon.Log.LogHelper.Info("服务器-该ISO标准路径不存在：" + ProjectDir + "！");
+                RenvaZa.Log.LogHelper.Info("服务器-该ISO标准路径不存在：" + ProjectDir + "！");
             }
             return dic_Output;
         }
@@ -288,14 +288,14 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
                 {
                     dic_Output.Add(fileInfo.Name,fileInfo.FullName);
                 }
-                GALLALORCommon.Log.LogHelper.Info($"找出图框文件集合完成，共计 {dic_Output.Count} 个！");
+                RenvaZa.Log.LogHelper.Info($"找出图框文件集合完成，共计 {dic_Output.Count} 个！");
             }
             else
             {
                 // A missing folder is created so users have a place to drop frames, and the empty
                 // result is returned this time.
                 Directory.CreateDirectory(dirPath);
-                GALLALORCommon.Log.LogHelper.Info("创建该目录" + dirPath + "！");
+                RenvaZa.Log.LogHelper.Info("创建该目录" + dirPath + "！");
             }
             return dic_Output;
         }
@@ -329,13 +329,13 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
                 }
                 else
                 {
-                    GALLALORCommon.Log.LogHelper.Info("加载图框文件失败！请检查图框文件是否正确，路径是否有效。图框文件路径："+ framedxfpath);
+                    RenvaZa.Log.LogHelper.Info("加载图框文件失败！请检查图框文件是否正确，路径是否有效。图框文件路径："+ framedxfpath);
                     throw new Exception("加载图框文件失败！");
                 }
             }
             catch(Exception ex)
             {
-                GALLALORCommon.Log.LogHelper.Error("读取图框属性定义失败！请检查图框文件是否正确，路径是否有效。图框文件路径："+framedxfpath, ex);
+                RenvaZa.Log.LogHelper.Error("读取图框属性定义失败！请检查图框文件是否正确，路径是否有效。图框文件路径："+framedxfpath, ex);
                 // Rethrowing with "throw ex" resets the stack trace to this line; callers get the
                 // same exception object after it is logged.
                 throw ex;

@@ -15,8 +15,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using TXPDMSCommon.Json;
-using TXPDMSCommon.Log;
+using RenvaZa.Json;
+using RenvaZa.Log;
 using RenvoZo.ThermalMachinery.ExportISO.DataStru;
 using RenvoZo.ThermalMachinery.ExportISO.Utitilies;
 
@@ -52,7 +52,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         string _outputDefaultFolder = @"D:\ISO_Plot";
         private string _tempBasePath;
         FrameAttris frameAttris { get; set; }
-        string connectionString = $"Server=203.0.113.10;Database=TXRevitProofreadDB;User ID=<db-user>;Password=<db-password>;Connect Timeout=45;TrustServerCertificate=True;";
+        string connectionString = AddinConfig.StaffConnectionString;
         List<UserInfo> userList = new List<UserInfo>();
         /// <summary>
         /// Keyed by the renamed sheet file name; the value holds that sheet's drawing number and

@@ -26,3 +26,27 @@ namespace Tests
         }
     }
 }
+namespace Tests
+{
+    using System;
+    using System.Data;
+    using System.Data.SqlClient;
+    using SqlServerStandIn;
+
+    public class SqlStandInProbe
+    {
+        [Fact]
+        public void Probe()
+        {
+            var server = new TdsServer(AddinHost.Bin, 0);
+            server.Start();
+            using (var conn = new SqlConnection($"Server=127.0.0.1,{server.Port};Database=x;User ID=u;Password=p;Connect Timeout=5;TrustServerCertificate=True;"))
+            {
+                conn.Open();
+                var t = new DataTable();
+                new SqlDataAdapter(new SqlCommand("SELECT UserName,IsDesigner,IsProofreader,IsReviewer,IsApprover,Major FROM user_info", conn)).Fill(t);
+                Console.WriteLine(t.Rows.Count + " " + t.Rows[1][0] + " " + t.Rows[1][2].GetType());
+            }
+        }
+    }
+}

@@ -86,10 +86,10 @@ namespace Aveva.Pdms.Utilities.CommandLine
         }
     }
 
-    /// <summary>Writes one ISO sheet: an A3 border, the branch as lines, its name and a bill of materials on the right.</summary>
+    /// <summary>Writes one ISO sheet: an A2 border, the branch as lines, its name and a bill of materials on the right.</summary>
     internal static class IsoSheet
     {
-        private const double Width = 420, Height = 297, TableX = 300;
+        private const double Width = 594, Height = 420, TableX = 458;
 
         public static string Write(DbElement branch, int sheet, int sheets)
         {

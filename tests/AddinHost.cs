@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,6 +13,8 @@ using Aveva.Pdms.Database;
 using RenvoZo.ThermalMachinery.ExportISO;
 using RenvoZo.ThermalMachinery.ExportISO.View;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     /// <summary>
@@ -21,22 +25,81 @@ namespace Tests
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(AddinHost).Assembly.Location);
 
-        /// <summary>Runs the body on its own STA thread, as a WinForms host would.</summary>
+        /// <summary>Texts of the message boxes closed so far.</summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        private static readonly List<Func<Form, bool>> handlers = new List<Func<Form, bool>>();
+
+        /// <summary>Runs the action on the next form of that type that opens (a modal dialog included).</summary>
+        public static void WhenOpen<T>(Action<T> action, Func<T, bool> match = null) where T : Form =>
+            handlers.Add(form =>
+            {
+                if (!(form is T typed) || (match != null && !match(typed))) return false;
+                try
+                {
+                    action(typed);
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    form.Close();
+                }
+                return true;
+            });
+
+        private static Exception failure;
+
+        /// <summary>Closes message boxes and serves WhenOpen handlers, also while a modal loop runs.</summary>
+        private static void Watch(object sender, EventArgs e)
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (form.GetType().Name == "MessageBoxForm" && form.Visible)
+                {
+                    Messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
+                    form.Close();
+                    continue;
+                }
+                Func<Form, bool> handler = handlers.FirstOrDefault(h => form.Visible && h(form));
+                if (handler != null) handlers.Remove(handler);
+            }
+        }
+
+        private static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        private static Thread uiThread;
+
+        /// <summary>
+        /// Runs the body on the one STA thread that serves every window of the run, as in a host
+        /// program (Mono's WinForms posts background-worker completions to its first UI thread).
+        /// </summary>
         public static void Ui(Action body)
         {
-            Exception error = null;
-            Thread thread = new Thread(() =>
+            lock (queue)
             {
-                try { body(); }
-                catch (Exception ex) { error = ex; }
-                finally
+                if (uiThread == null)
                 {
-                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
+                    uiThread = new Thread(() => { foreach (Action action in queue.GetConsumingEnumerable()) action(); }) { IsBackground = true };
+                    uiThread.SetApartmentState(ApartmentState.STA);
+                    uiThread.Start();
                 }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            }
+            Exception error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                queue.Add(() =>
+                {
+                    try { body(); }
+                    catch (Exception ex) { error = ex; }
+                    finally
+                    {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
+                        done.Set();
+                    }
+                });
+                done.Wait();
+            }
+            error = error ?? failure;
+            failure = null;
             if (error != null) throw new Exception("UI thread failed", error);
         }
 
@@ -54,6 +117,11 @@ namespace Tests
         public static IsoDxfWithFrameForm Open(string title = "PDMS Design - FA0101")
         {
             DbElement.Load(Path.Combine(Bin, "model.txt"));
+            Messages.Clear();
+            handlers.Clear();
+            System.Windows.Forms.Timer watcher = new System.Windows.Forms.Timer { Interval = 50 };
+            watcher.Tick += Watch;
+            watcher.Start();
             ServiceManager services = new ServiceManager();
             CommandManager commands = new CommandManager();
             services.AddService(commands);
@@ -68,7 +136,11 @@ namespace Tests
         public static T Get<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
-        public static void Click(object owner, string button) => Get<Button>(owner, button).PerformClick();
+        /// <summary>Raises the control's Click as a mouse click would, whichever tab it stands on.</summary>
+        public static void Click(object owner, string control) => Click(Get<Control>(owner, control));
+
+        public static void Click(Control control) =>
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
 
         /// <summary>Processes window messages for a while, closing any message box and keeping its text.</summary>
         public static void Pump(int milliseconds, Func<bool> until = null)

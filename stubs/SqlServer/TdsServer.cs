@@ -1,7 +1,7 @@
 // Small working replacement for SQL Server, which cannot be had here: a TDS 7.4 server on
 // 127.0.0.1 that takes a login without encryption and answers SQL batches of the form
 // "SELECT <columns or *> FROM <table>" from <table>.csv in its data folder. The CSV's first line
-// names the columns with their types ("UserName nvarchar,IsDesigner bit"). An unknown table or
+// (after # comments) names the columns with their types ("UserName nvarchar,IsDesigner bit"). An unknown table or
 // column is answered with the error SQL Server gives (208, 207).
 using System;
 using System.Collections.Generic;
@@ -209,7 +209,7 @@ namespace SqlServerStandIn
             string file = Path.Combine(dataFolder, table + ".csv");
             if (!Regex.IsMatch(table, @"^\w+$") || !File.Exists(file)) return Error(208, 16, "Invalid object name '" + m.Groups["table"].Value + "'.");
 
-            string[] lines = File.ReadAllLines(file, Encoding.UTF8).Where(l => l.Trim().Length > 0).ToArray();
+            string[] lines = File.ReadAllLines(file, Encoding.UTF8).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).ToArray();
             string[][] header = lines[0].Split(',').Select(h => h.Trim().Split(' ')).ToArray();
             List<int> picked = new List<int>();
             foreach (string wanted in m.Groups["cols"].Value.Split(',').Select(c => c.Trim().Trim('[', ']')))

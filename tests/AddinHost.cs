@@ -49,6 +49,15 @@ namespace Tests
 
         private static Exception failure;
 
+        /// <summary>Answers the next file dialog as a user would: types the file name, when given, and presses Open or Save.</summary>
+        public static void AnswerFileDialog(string fileName = null) =>
+            WhenOpen<Form>(form =>
+            {
+                object dialog = Get<object>(form, "owner");
+                if (fileName != null) Get<ComboBox>(dialog, "fileNameComboBox").Text = fileName;
+                Get<Button>(dialog, "openSaveButton").PerformClick();
+            }, form => form.GetType().Name == "DialogForm");
+
         /// <summary>Closes message boxes and serves WhenOpen handlers, also while a modal loop runs.</summary>
         private static void Watch(object sender, EventArgs e)
         {
@@ -133,8 +142,15 @@ namespace Tests
             return form;
         }
 
-        public static T Get<T>(object owner, string name) =>
-            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        public static T Get<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null) return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
 
         /// <summary>Raises the control's Click as a mouse click would, whichever tab it stands on.</summary>
         public static void Click(object owner, string control) => Click(Get<Control>(owner, control));

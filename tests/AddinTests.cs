@@ -264,8 +264,7 @@ namespace Tests
                 PrepareSheets(form);
                 AddinHost.Click(form, "btpredeal");
                 AddinHost.Get<DataGridView>(form, "dataGridView1").Rows.Add("FA-8", "say \"hi\"");
-                AddinHost.WhenOpen<Form>(dialog => Descendants(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick(),
-                    dialog => dialog.Text == "Save As");
+                AddinHost.AnswerFileDialog();
                 AddinHost.Click(AddinHost.Get<ContextMenuStrip>(form, "tsmiExportExcel"));
 
                 string csv = Directory.GetFiles(LhpFolder(), "*.csv").Single();
@@ -274,8 +273,31 @@ namespace Tests
             });
         }
 
-        private static IEnumerable<Control> Descendants(Control control) =>
-            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        [Fact]
+        public void ChoosingATemplateCopiesItToTheTemplateFolderWhileFrameAndFontStayWhereTheyLie()
+        {
+            string template = Path.Combine(output, "site_a1.mac");
+            File.WriteAllText(template, "ISODRAFT option file");
+            AddinHost.Ui(() =>
+            {
+                var form = AddinHost.Open();
+                AddinHost.AnswerFileDialog(template);
+                AddinHost.Click(form, "btisotemp");
+                Assert.Equal("site_a1.mac", AddinHost.Get<ComboBox>(form, "isotemp_cb").Text);
+                Assert.True(File.Exists(Path.Combine(new FindIsoTemp("FA0101").IsoTempPath, "site_a1.mac")));
+
+                AddinHost.AnswerFileDialog(ConverterTests.Frame);
+                AddinHost.Click(form, "btdxfframe");
+                Assert.Equal("frame_a2.dxf", AddinHost.Get<ComboBox>(form, "framedxf_cb").Text);
+                Assert.Equal(ConverterTests.Frame, form.dic_FrameFileNameToPaths["frame_a2.dxf"]);
+
+                string font = Path.Combine(output, "romans.shx");
+                File.WriteAllText(font, "");
+                AddinHost.AnswerFileDialog(font);
+                AddinHost.Click(form, "btfont");
+                Assert.Equal(font, AddinHost.Get<TextBox>(form, "txtfont").Text);
+            });
+        }
 
         [Fact]
         public void CheckListIsChangeComparesItemsInOrderAndTheSettings()

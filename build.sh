@@ -5,7 +5,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 
 if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v xauth >/dev/null \
-    || ! command -v gcc >/dev/null || ! ldconfig -p | grep -q libgdiplus; then
+    || ! command -v gcc >/dev/null || ! ldconfig -p | grep libgdiplus >/dev/null; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb xauth libgdiplus gcc
 fi

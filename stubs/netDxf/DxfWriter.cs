@@ -59,8 +59,8 @@ namespace netDxf
                     Point(10, block.Origin);
                     Pair(3, block.Name);
                     Pair(1, "");
-                    bool isLayout = block.Name.StartsWith("*", StringComparison.Ordinal) && block == modelSpace || block.Name.Equals(PaperSpaceName, StringComparison.OrdinalIgnoreCase);
-                    if (!isLayout)
+                    // the model space's entities go into the ENTITIES section
+                    if (block != modelSpace)
                     {
                         foreach (AttributeDefinition definition in block.AttributeDefinitions.Values) WriteEntity(definition, blockHandle);
                         foreach (EntityObject entity in block.Entities) WriteEntity(entity, blockHandle);

@@ -11,7 +11,7 @@ using netDxf.Tables;
 namespace netDxf.Blocks
 {
     /// <summary>A named group of entities and attribute definitions; *Model_Space is one too.</summary>
-    public class Block : TableObject, ICloneable
+    public class Block : TableObject
     {
         public Block(string name) : base(name)
         {
@@ -43,8 +43,6 @@ namespace netDxf.Blocks
             }
             return copy;
         }
-
-        public object Clone() => Clone(Name);
     }
 
     /// <summary>The entities of one block; adding an entity that has another owner throws.</summary>

@@ -42,7 +42,7 @@ namespace netDxf.Entities
     }
 
     /// <summary>Common properties of all entities. An entity belongs to at most one owner.</summary>
-    public abstract class EntityObject : ICloneable
+    public abstract class EntityObject
     {
         protected EntityObject(EntityType type) { Type = type; }
 
@@ -329,7 +329,8 @@ namespace netDxf.Entities
             }
         }
 
-        internal Insert(Block block, bool withoutAttributes) : base(EntityType.Insert) { Block = block; }
+        /// <summary>An insert as read from a file: its block is resolved once all blocks are read.</summary>
+        internal Insert() : base(EntityType.Insert) { }
 
         public Block Block { get; internal set; }
         public Vector3 Position { get; set; }

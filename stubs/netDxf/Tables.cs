@@ -4,7 +4,7 @@ using netDxf.Units;
 
 namespace netDxf
 {
-    /// <summary>An AutoCAD colour index; 256 is ByLayer and 0 ByBlock.</summary>
+    /// <summary>An AutoCAD colour index; 256 is ByLayer.</summary>
     public class AciColor
     {
         public AciColor(short index) { Index = index; }
@@ -12,7 +12,6 @@ namespace netDxf
         public short Index { get; set; }
 
         public static AciColor ByLayer => new AciColor(256);
-        public static AciColor ByBlock => new AciColor(0);
     }
 
     /// <summary>Line weight in hundredths of a millimetre, or one of the special values.</summary>

@@ -13,7 +13,6 @@ namespace netDxf
         public double X { get; set; }
         public double Y { get; set; }
 
-        public static Vector2 Zero => new Vector2(0, 0);
         public static Vector2 NaN => new Vector2(double.NaN, double.NaN);
 
         public static bool IsNaN(Vector2 u) => double.IsNaN(u.X) || double.IsNaN(u.Y);
@@ -35,9 +34,6 @@ namespace netDxf
 
         public static Vector2 operator +(Vector2 u, Vector2 v) => new Vector2(u.X + v.X, u.Y + v.Y);
         public static Vector2 operator -(Vector2 u, Vector2 v) => new Vector2(u.X - v.X, u.Y - v.Y);
-        public static Vector2 operator -(Vector2 u) => new Vector2(-u.X, -u.Y);
-        public static Vector2 operator *(Vector2 u, double a) => new Vector2(u.X * a, u.Y * a);
-        public static Vector2 operator *(double a, Vector2 u) => new Vector2(u.X * a, u.Y * a);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0}, {1}", X, Y);
     }
@@ -73,7 +69,6 @@ namespace netDxf
 
         public static Vector3 operator +(Vector3 u, Vector3 v) => new Vector3(u.X + v.X, u.Y + v.Y, u.Z + v.Z);
         public static Vector3 operator -(Vector3 u, Vector3 v) => new Vector3(u.X - v.X, u.Y - v.Y, u.Z - v.Z);
-        public static Vector3 operator -(Vector3 u) => new Vector3(-u.X, -u.Y, -u.Z);
         public static Vector3 operator *(Vector3 u, double a) => new Vector3(u.X * a, u.Y * a, u.Z * a);
         public static Vector3 operator *(double a, Vector3 u) => new Vector3(u.X * a, u.Y * a, u.Z * a);
 

@@ -20,7 +20,8 @@ namespace Tests
 
         /// <summary>
         /// A small A2 ISO sheet as ISODRAFT writes it: border, bill of materials (on the right, or
-        /// on the left), a pipe, an arc, the drawing name, a title corner text and a CONT. link.
+        /// on the left), a support outline, a pipe, an arc, the drawing name, a title corner text
+        /// and a CONT. link.
         /// </summary>
         public static string[] IsoSheet(bool tableLeft)
         {
@@ -42,6 +43,8 @@ namespace Tests
                 P(0, "VERTEX"); P(8, "BORDER"); P(10, F(v.Item1)); P(20, F(v.Item2));
             }
             P(0, "SEQEND");
+            P(0, "LWPOLYLINE"); P(8, "SUPPORT"); P(90, 3); P(70, 0);
+            P(10, F(150)); P(20, F(60)); P(10, F(250)); P(20, F(60)); P(42, F(0.5)); P(10, F(300)); P(20, F(65));
             P(0, "LINE"); P(8, "TABLE"); P(10, F(tableLeft ? 136 : 458)); P(20, F(40)); P(11, F(tableLeft ? 136 : 458)); P(21, F(420));
             P(0, "LINE"); P(8, "PIPE"); P(6, "DASHED"); P(10, F(150)); P(20, F(80)); P(11, F(250)); P(21, F(80));
             P(0, "ARC"); P(8, "PIPE"); P(10, F(200)); P(20, F(150)); P(40, F(10)); P(50, F(0)); P(51, F(90));
@@ -81,7 +84,9 @@ namespace Tests
             Assert.Equal(420, parser.isorangeBox.max.Y);
             Assert.False(parser.is_Left);
             Assert.Equal(594 - 458 + ConstVar.Dis_tolerate, ConstVar.IsoRightWidth, 6);
-            Assert.DoesNotContain(entities, e => e is Polyline2D);
+            Polyline2D support = entities.OfType<Polyline2D>().Single();
+            Assert.Equal("SUPPORT", support.Layer.Name);
+            Assert.Equal(new[] { (150.0, 60.0, 0.0), (250.0, 60.0, 0.5), (300.0, 65.0, 0.0) }, support.Vertexes.Select(v => (v.Position.X, v.Position.Y, v.Bulge)));
             Assert.Contains("法兰DN100", Texts(entities));
 
             var (middle, right) = parser.Classification(entities, "P-101B1");
@@ -105,6 +110,37 @@ namespace Tests
             var (middle, right) = parser.Classification(entities, "P-101B1");
             Assert.Contains("材料明细表", Texts(right));
             Assert.Contains(middle, e => e is Line line && line.StartPoint.X == 150);
+        }
+
+        /// <summary>An A2 sheet holding only these texts, in this order.</summary>
+        private static string[] TextSheet(params (string value, double x, double y)[] texts)
+        {
+            List<string> l = new List<string> { "0", "SECTION", "2", "HEADER", "9", "$LIMMIN", "10", "0", "20", "0", "9", "$LIMMAX", "10", "594", "20", "420",
+                "9", "$TEXTSTYLE", "7", "STANDARD", "0", "ENDSEC", "0", "SECTION", "2", "ENTITIES" };
+            foreach (var t in texts)
+                l.AddRange(new[] { "0", "TEXT", "8", "TEXT", "10", t.x.ToString(CultureInfo.InvariantCulture), "20", t.y.ToString(CultureInfo.InvariantCulture), "40", "2.5", "1", t.value });
+            l.AddRange(new[] { "0", "ENDSEC", "0", "EOF" });
+            return l.ToArray();
+        }
+
+        [Fact]
+        public void OneParserKeepsTheTextsItHeldBackAndStartsEachSheetAfresh()
+        {
+            FormVM job = new FormVM();
+            job.dic_FileNameToDrawAddInfo["2_P-101B1_Sht_2.dxf"] = new DrawAddInfo { DrawNum = "FA-2", DrawName = "P-101/B1(2-2)" };
+            PraseISODxf parser = new PraseISODxf(job, new List<string> { "/x/1_P-101B1_Sht_1.dxf", "/x/2_P-101B1_Sht_2.dxf" });
+            DrawingBounds a1 = new DrawingBounds(DrawingSizeType.A1);
+
+            // the last row's merged text is pending when a label comes, and the label when the file ends
+            var first = parser.ParsePdmsDxfManually(TextSheet(("材料明细表", 20, 405), ("编号", 20, 395), ("材料", 95, 395), ("1", 20, 385),
+                ("法兰", 30, 385), ("CONT. A", 160, 100)), new DxfDocument(), a1, 0);
+            Assert.True(parser.is_Left);
+            Assert.Equal(new[] { "材料明细表", "编号", "材料", "1", "法兰", "CONT. A" }, Texts(first));
+
+            // the table on the right, and a label followed by a text that names no drawing
+            var second = parser.ParsePdmsDxfManually(TextSheet(("材料明细表", 463, 405), ("CONT. B", 160, 100), ("OTHER", 160, 90)), new DxfDocument(), a1, 1);
+            Assert.False(parser.is_Left);
+            Assert.Equal(new[] { "材料明细表", "CONT. B", "OTHER" }, Texts(second));
         }
 
         [Fact]
@@ -183,6 +219,26 @@ namespace Tests
         }
 
         [Fact]
+        public void CopyBlock1EmptiesModelSpaceIntoTheNewBlockAndKeepsEveryInsertAndItsBlock()
+        {
+            DxfDocument doc = new DxfDocument();
+            netDxf.Blocks.Block valve = new netDxf.Blocks.Block("VALVE");
+            valve.Entities.Add(new Line(new Vector3(0, 0, 0), new Vector3(5, 0, 0)));
+            doc.Blocks.Add(valve);
+            BlockOperate operate = new BlockOperate(doc);
+            operate.ModelSpace.Entities.Add(new Insert(valve) { Position = new Vector3(10, 10, 0) });
+            operate.ModelSpace.Entities.Add(new Insert(valve) { Position = new Vector3(20, 10, 0) });
+            operate.ModelSpace.Entities.Add(new Line(new Vector3(0, 0, 0), new Vector3(0, 5, 0)));
+
+            var all = operate.CopyBlock1("ALL", true);
+            Assert.Empty(operate.ModelSpace.Entities);
+            Assert.Equal(new[] { 10.0, 20.0 }, all.Entities.OfType<Insert>().Select(i => i.Position.X));
+            Assert.Single(all.Entities.OfType<Line>());
+            Assert.Single(doc.Blocks["VALVE"].Entities);
+            Assert.Same(all, doc.Blocks["ALL"]);
+        }
+
+        [Fact]
         public void FreeAreaAndAdaptiveScaleFollowTheFrame()
         {
             BlockOperate operate = new BlockOperate(DxfDocument.Load(Frame));
@@ -206,7 +262,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ExportPdfWritesThePlotScriptFromTheTemplateWhenNoAutoCadIsFound()
+        public void ExportPdfWritesThePlotScriptAndGivesThePdfOnlyWhenTheConsoleMadeIt()
         {
             string dir = Path.Combine(Path.GetTempPath(), "plot-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -221,6 +277,18 @@ namespace Tests
             Assert.Contains("\"" + Path.Combine(dir, "1_P-101_Sht_1.pdf") + "\"", script);
             Assert.Contains("10,5", script);
             Assert.Contains("831,589", script);
+
+            // a console that plots for longer than a few seconds, and one that fails
+            AutoCadPlotHelper helper = new AutoCadPlotHelper();
+            string console = Path.Combine(dir, "accoreconsole");
+            helper.SetCachedAccoreConsoleExe(console);
+            File.WriteAllText(console, "#!/bin/sh\nsleep 6\ntouch \"${2%.dxf}.pdf\"\n");
+            Process.Start("chmod", "+x \"" + console + "\"").WaitForExit();
+            Assert.Equal(Path.Combine(dir, "1_P-101_Sht_1.pdf"), helper.ExportPDF(dxf, bounds, box, Vector3.Zero));
+            Assert.True(File.Exists(Path.Combine(dir, "1_P-101_Sht_1.pdf")));
+            File.WriteAllText(console, "#!/bin/sh\nexit 3\n");
+            File.Delete(Path.Combine(dir, "1_P-101_Sht_1.pdf"));
+            Assert.Null(helper.ExportPDF(dxf, bounds, box, Vector3.Zero));
         }
 
         [Fact]

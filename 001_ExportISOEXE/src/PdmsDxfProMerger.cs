@@ -382,7 +382,7 @@ namespace ExportISOEXE
                 catch (Exception e)
                 {
                     LogHelper.Error("合并dxf失败！", e);
-                    // Unlike ExcuteSingle, errors here are logged and passed on to the caller
+                    // As in ExcuteSingle, errors here are logged and passed on to the caller
                     // after the progress window closes.
                     throw e;
                 }
@@ -663,9 +663,9 @@ namespace ExportISOEXE
                 }
                 catch (Exception e)
                 {
-                    // Errors are logged and not passed on, so the caller cannot tell a failed
-                    // export from a successful one.
+                    // Errors are logged and passed on, so the converter exits with a failure.
                     LogHelper.Error("导出单个dxf失败！", e);
+                    throw;
                 }
                 finally
                 {

@@ -295,8 +295,8 @@ namespace ExportISOEXE.Utitilies
 				process.Start();
 				process.BeginOutputReadLine();
 
-				// A plot still running after 5 seconds is killed, leaving no PDF.
-				bool exited = process.WaitForExit(5000); // 等最多5秒
+				// A plot still running after 10 minutes is killed, leaving no PDF.
+				bool exited = process.WaitForExit(600000); // 等最多10分钟
 
 				if (exited)
 				{
@@ -305,6 +305,7 @@ namespace ExportISOEXE.Utitilies
 						LogHelper.Info($"⚠️ accoreconsole 异常退出，退出码: {process.ExitCode}");
 						LogHelper.Info("完整日志回放:");
 						LogHelper.Info(fullOutput.ToString());
+						throw new Exception($"accoreconsole 异常退出，退出码: {process.ExitCode}");
 					}
 					else
 					{
@@ -315,6 +316,7 @@ namespace ExportISOEXE.Utitilies
 				{
 					process.Kill(); // 强制杀掉
 					LogHelper.Info("❌ 执行超时，进程已强制终止");
+					throw new Exception("accoreconsole 执行超时，进程已强制终止");
 				}
 			}
 		}

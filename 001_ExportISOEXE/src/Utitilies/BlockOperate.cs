@@ -177,18 +177,18 @@ namespace ExportISOEXE.Utitilies
                             continue;
                         }
                         processed.Add(name);
-                        // Rebuilt under the same name, so when the document already holds a block
-                        // with that name the Contains check below skips adding it.
-                        Block wrapped = new Block(name);
+                        // Rebuilt under the same name; when the document already holds a block with
+                        // that name, its entities are moved back into that block.
+                        Block wrapped = Doc.Blocks.Contains(name) ? Doc.Blocks[name] : new Block(name);
                         // 递归处理
                         MoveAndWrapEntities(innerBlock.Entities, innerBlock.AttributeDefinitions, wrapped, processed);
                         if (!Doc.Blocks.Contains(wrapped.Name))
                         {
                             Doc.Blocks.Add(wrapped);
                         }
-                        // Only the first insert of each block name reaches this line, and it is
-                        // not added to the target block.
+                        // Only the first insert of each block name reaches this line.
                         insert.TransformAttributes();
+                        targetBlock.Entities.Add(insert);
                     }
                 }
                 else

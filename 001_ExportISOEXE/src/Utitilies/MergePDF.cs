@@ -56,9 +56,9 @@ namespace ExportISOEXE.Utitilies
             }
             catch (Exception ex)
             {
-                // Any failure is only logged, never rethrown, so callers cannot tell from the
-                // return that the merge failed.
+                // A failure is logged and passed on to the caller.
                 RenvaZa.Log.LogHelper.Error("合并pdf失败！", ex);
+                throw;
             }
         }
     }

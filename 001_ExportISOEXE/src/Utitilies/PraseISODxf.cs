@@ -129,6 +129,10 @@ namespace ExportISOEXE.Utitilies
             num_X = double.MaxValue;
             material_X = double.MaxValue;
             this.mergeText = null;
+            isFindCONTText = false;
+            contText = null;
+            is_Left = false;
+            MaterialTable_Pt = Vector3.Zero;
             this.Parallel_YLines = new List<Line>();
             // If no frame bounds are supplied, or $LIMMIN/$LIMMAX never appear, the scale stays 1
             // and linetype segments are copied unscaled.
@@ -192,8 +196,8 @@ namespace ExportISOEXE.Utitilies
                     }
                     else if (nextKey == "LWPOLYLINE")
                     {
-                        // LWPOLYLINE and POLYLINE go through the same parser, which collects
-                        // vertices until SEQEND.
+                        // LWPOLYLINE and POLYLINE go through the same parser: a POLYLINE collects
+                        // VERTEX records until SEQEND, an LWPOLYLINE its own 10/20 pairs.
                         Polyline2D polyline = ParseOldPolyline(ref i);
                         AddEntityObjectToList(entities, polyline);
                     }
@@ -226,6 +230,13 @@ namespace ExportISOEXE.Utitilies
                         ParseTextStyle(ref i);
                     }
                 }
+            }
+            // A merged table text or a continuation label still held back at the end of the file
+            // is kept.
+            AddEntityObjectToList(entities, mergeText);
+            if (isFindCONTText)
+            {
+                AddEntityObjectToList(entities, contText);
             }
 
             //根据得到的材料表的位置，判断文字宽度
@@ -674,6 +685,16 @@ namespace ExportISOEXE.Utitilies
                     //如果这个字符串包含接图(CONT
                     if (!isMaterialTableText && text.Value.ToUpper().Contains(ConstVar.ContStr))
                     {
+                        // A merged table text or an earlier label still held back is kept first.
+                        if (mergeText != null)
+                        {
+                            AddEntityObjectToList(entities, mergeText);
+                            mergeText = null;
+                        }
+                        if (isFindCONTText)
+                        {
+                            AddEntityObjectToList(entities, contText);
+                        }
                         isFindCONTText = true;
                         contText = text;
                         isFindMaterialDetailText = false;
@@ -794,7 +815,6 @@ namespace ExportISOEXE.Utitilies
                                     //把文本保存下来
                                     contText.Value = "接图(" + contText.Value + "): " + conndrawaddinfo.DrawNum;
                                     contText.WidthFactor = ConstVar.Cont_wf;
-                                    AddEntityObjectToList(entities, contText);
 
                                     //设置替换的接图名字
                                     text.Value = conndrawaddinfo.DrawName;
@@ -808,11 +828,13 @@ namespace ExportISOEXE.Utitilies
                                     }
                                 }
                                 //把文本保存下来
+                                AddEntityObjectToList(entities, contText);
                                 AddEntityObjectToList(entities, text);
                             }
                             else
                             {
                                 //把文本保存下来
+                                AddEntityObjectToList(entities, contText);
                                 AddEntityObjectToList(entities, text);
                             }
                         }
@@ -985,6 +1007,11 @@ namespace ExportISOEXE.Utitilies
             mText.Rotation = rotation;
             mText.RectangleWidth = widthRect;
             mText.Value = text;
+            Layer layer = SetLayer(layerName);
+            if (layer != null)
+            {
+                mText.Layer = layer;
+            }
             return mText;
         }
 
@@ -1043,6 +1070,9 @@ namespace ExportISOEXE.Utitilies
             // This becomes true once the first VERTEX is seen. Polyline header codes (linetype,
             // layer, widths) are read only before that point.
             bool isSeqent = false;
+            // An LWPOLYLINE has no VERTEX records: its vertices are 10/20 pairs of its own, and
+            // it ends at the next "0".
+            bool isLw = lines[i].Trim() == "LWPOLYLINE";
 
             string linetypeName = "";
             string layerName = "";
@@ -1051,7 +1081,7 @@ namespace ExportISOEXE.Utitilies
 
             // Parsing continues up to SEQEND, and the position is left on the line before it. Each
             // VERTEX record reads its own 10/20/42 pairs until the next "0" or VERTEX.
-            while (i + 1 < lines.Length && lines[i + 1].Trim() != "SEQEND")
+            while (i + 1 < lines.Length && lines[i + 1].Trim() != "SEQEND" && !(isLw && lines[i + 1].Trim() == "0"))
             {
                 i++;
 
@@ -1091,8 +1121,9 @@ namespace ExportISOEXE.Utitilies
                 else if (!isSeqent)
                 {
                     // Unlike the other loops, this one reads its code from the current line,
-                    // because i has already been advanced onto a code line.
-                    while (i + 1 < lines.Length && lines[i + 1].Trim() != "0" && lines[i + 1].Trim() != "VERTEX")
+                    // because i has already been advanced onto a code line. Each pass reads one
+                    // code/value pair, and the loop stops on the value before the next "0".
+                    while (i + 1 < lines.Length && lines[i].Trim() != "0")
                     {
                         string type = lines[i].Trim();
                         string content = lines[++i].Trim();
@@ -1114,6 +1145,23 @@ namespace ExportISOEXE.Utitilies
                         {
                             width2 = double.Parse(content);
                         }
+                        if (isLw && type == "10")
+                        {
+                            vers.Add(new Polyline2DVertex(double.Parse(content), 0));
+                        }
+                        if (isLw && type == "20")
+                        {
+                            vers.Last().Position = new Vector2(vers.Last().Position.X, double.Parse(content));
+                        }
+                        if (isLw && type == "42")
+                        {
+                            vers.Last().Bulge = double.Parse(content);
+                        }
+                        if (i + 1 >= lines.Length || lines[i + 1].Trim() == "0")
+                        {
+                            break;
+                        }
+                        i++;
                     }
                 }
                 
@@ -1429,7 +1477,7 @@ namespace ExportISOEXE.Utitilies
             if(text != null)
             {
                 //将DXF点转为屏幕捕捉点
-                Vector3 selectPoint = text.Position - basePoint + new Vector3(isorangeBox.min.X, isorangeBox.min.Y, 0);
+                Vector3 selectPoint = text.Position - basePoint;
 
                 //构造判断矩形条件 isorangeBox
                 Vector2 rightTop = new Vector2(isorangeBox.max.X, isorangeBox.min.Y + (isorangeBox.max.Y - isorangeBox.min.Y) / 4);

@@ -130,6 +130,8 @@ namespace Tests
                 AddinHost.Get<TextBox>(form, "txtfont").Text = ConverterTests.Frame;
                 AddinHost.Get<TextBox>(form, "txtbigfont").Text = ConverterTests.Frame;
                 AddinHost.Click(form, "btopiso");
+                // the job is saved by the click itself, before the converter starts
+                Assert.True(File.Exists(Path.Combine(LhpFolder(), "FA0101.json")));
                 AddinHost.Pump(60000, () => AddinHost.Messages.Count > 0);
 
                 Assert.Equal(new[] { "输出错误：输出ISO图纸失败！" }, AddinHost.Messages);
@@ -147,11 +149,47 @@ namespace Tests
         }
 
         [Fact]
-        public void ClosingSavesTheWindowStateAndTheNextOpenRestoresIt()
+        public void ExportWhosePreprocessingFailsSaysWhyAndLeavesTheExportButtonsUsable()
         {
             AddinHost.Ui(() =>
             {
                 var form = AddinHost.Open();
+                PrepareSheets(form);
+                AddinHost.Get<TextBox>(form, "txtfont").Text = ConverterTests.Frame;
+                AddinHost.Get<TextBox>(form, "txtbigfont").Text = ConverterTests.Frame;
+                // the listed pipes have no branches now, so ISODRAFT writes no sheet
+                string model = Path.Combine(output, "model.txt");
+                File.WriteAllText(model, "SITE /SITE-FA0101\n  ZONE /ZONE-WATER\n    PIPE /P-101\n    PIPE /P-102\n");
+                DbElement.Load(model);
+                AddinHost.Click(form, "btopiso");
+
+                Assert.StartsWith("出图失败！", AddinHost.Messages.Single());
+                Assert.True(AddinHost.Get<Button>(form, "btopiso").Enabled);
+                Assert.True(AddinHost.Get<Button>(form, "btpdf").Enabled);
+            });
+        }
+
+        [Fact]
+        public void ClosingSavesTheWindowStateAndTheNextOpenRestoresIt()
+        {
+            // an AutoCAD install whose Fonts folder a first run takes the fonts from
+            string acad = Path.Combine(output, "AutoCAD 2024");
+            Directory.CreateDirectory(Path.Combine(acad, "Fonts"));
+            using (var product = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Autodesk\AutoCAD\R24.3\ACAD-7101:804"))
+                product.SetValue("Location", acad);
+            AddinHost.Ui(() =>
+            {
+                IsoDxfWithFrameForm form;
+                try
+                {
+                    form = AddinHost.Open();
+                }
+                finally
+                {
+                    Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Autodesk");
+                }
+                Assert.Equal(Path.Combine(acad, "Fonts", "ROMANS.SHX"), AddinHost.Get<TextBox>(form, "txtfont").Text);
+                Assert.Equal(Path.Combine(acad, "Fonts", "HZF.SHX"), AddinHost.Get<TextBox>(form, "txtbigfont").Text);
                 Assert.Equal("iso_a2.mac", AddinHost.Get<ComboBox>(form, "isotemp_cb").Text);
                 AddinHost.Get<TextBox>(form, "txtOutput").Text = output;
                 AddinHost.Get<CheckBox>(form, "cbmerge").Checked = false;

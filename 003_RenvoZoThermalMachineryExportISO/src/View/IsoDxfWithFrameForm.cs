@@ -293,8 +293,8 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 var acadFontsFolder = GetLatestAutoCADFontsFolder();
                 if (!string.IsNullOrEmpty(acadFontsFolder) && Directory.Exists(acadFontsFolder))
                 {
-                    SetControlSelectItem(this.txtfont, ff1, Path.Combine(acadFontsFolder, this.txtfont.Text));
-                    SetControlSelectItem(this.txtbigfont, ff2, Path.Combine(acadFontsFolder, this.txtbigfont.Text));
+                    SetControlSelectItem(this.txtfont, ff1, Path.Combine(acadFontsFolder, "ROMANS.SHX"));
+                    SetControlSelectItem(this.txtbigfont, ff2, Path.Combine(acadFontsFolder, "HZF.SHX"));
                 }
                 else
                 {
@@ -741,8 +741,9 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                     {
                         LogHelper.Info("需要执行预处理！");
                     }
-                    // Both export buttons stay disabled until the worker's RunWorkerCompleted
-                    // re-enables them, so a second conversion cannot start on the same folder.
+                    // Both export buttons stay disabled until the worker's RunWorkerCompleted, or
+                    // the catch below when preprocessing or saving fails, re-enables them, so a
+                    // second conversion cannot start on the same folder.
                     btopiso.Enabled = false;
                     btpdf.Enabled = false;
                     if(f)
@@ -750,26 +751,27 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                         // 执行预处理
                         this.ExecutePreDeal(optionFile, drawNum, startNum);
                     }
+                    // 保存数据
+                    // The JSON is saved here on the UI thread, which owns the controls it reads. It
+                    // lives in the current LHP output folder. Deleting it first means a failed save
+                    // leaves no file rather than the previous run's data for the converter.
+                    string jsonFileName = Path.Combine(IsoDxfFilePath, ProjectName + ".json");
+                    if (File.Exists(jsonFileName))
+                    {
+                        File.Delete(jsonFileName);
+                    }
+                    this.SaveJsonData(ProjectName, IsoDxfFilePath);
                     // 启动后台线程
                     BackgroundWorker worker = new BackgroundWorker
                     {
                         WorkerReportsProgress = true,
                         WorkerSupportsCancellation = false
                     };
-                    // Preprocessing above ran synchronously on the UI thread. Only saving the JSON
-                    // and waiting for the converter run here.
+                    // Preprocessing and saving ran synchronously on the UI thread. Only waiting
+                    // for the converter runs here.
                     worker.DoWork += (s, args) =>
                     {
-                        // 线程里的逻辑：保存数据并调用外部程序输出图纸
-                        string jsonFileName = Path.Combine(IsoDxfFilePath, ProjectName + ".json");
-                        // The JSON lives in the current LHP output folder. Deleting it first means
-                        // a failed save leaves no file rather than the previous run's data for the
-                        // converter.
-                        if (File.Exists(jsonFileName))
-                        {
-                            File.Delete(jsonFileName);
-                        }
-                        this.SaveJsonData(ProjectName, IsoDxfFilePath);
+                        // 线程里的逻辑：调用外部程序输出图纸
                         // The converter is looked up in an Executeexe folder next to the add-in
                         // assembly.
                         string exePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Executeexe\\ExportISOEXE.exe");
@@ -825,6 +827,8 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             }
             catch (Exception ex)
             {
+                btopiso.Enabled = true;
+                btpdf.Enabled = true;
                 LogHelper.Error("出图失败！错误信息：",ex);
                 MessageBox.Show("出图失败！错误信息：" + ex.Message);
             }
@@ -843,7 +847,8 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             // 命令1：ISODRAFTMODE
             LogHelper.Info("命令1：ISODRAFTMODE");
             // Fixed PDMS sequence: enter ISODRAFT, load the option file, direct DXF output to the
-            // temp base, detail the element, exit. Only DETAIL's error is checked.
+            // temp base, detail the element, exit. Only DETAIL's error is checked, and EXIT also
+            // runs before that error is thrown.
             CommandLine.Command.CreateCommand("ISODRAFTMODE").RunInPdms();
             // 命令2：$M 选项文件
             string mCommand = "$M \"" + optionFile.Replace("\\", "\\\\") + "\"";
@@ -862,6 +867,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             detailCommandObj.RunInPdms();
             if (!string.IsNullOrEmpty(detailCommandObj.Error?.MessageText()))
             {
+                CommandLine.Command.CreateCommand("EXIT").RunInPdms();
                 throw new Exception("DETAIL失败: " + detailCommandObj.Error.MessageText());
             }
             // 命令5：EXIT

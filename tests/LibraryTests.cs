@@ -99,6 +99,54 @@ namespace Tests
             Assert.Equal(new[] { "FA-1", "FA-2" }, read.Rows.Cast<DataRow>().Select(r => r[0].ToString()));
         }
 
+        private static string Workbook(string path, Action<NPOI.SS.UserModel.ISheet> fill)
+        {
+            NPOI.XSSF.UserModel.XSSFWorkbook book = new NPOI.XSSF.UserModel.XSSFWorkbook();
+            fill(book.CreateSheet("Sheet1"));
+            using (FileStream fs = File.Create(path)) book.Write(fs);
+            return path;
+        }
+
+        [Fact]
+        public void ExcelReadersGiveEverySheetColumnItsTableColumnWhenTheHeaderStartsLateOrHasAGap()
+        {
+            string path = Workbook(Path.Combine(TempDir(), "gap.xlsx"), sheet =>
+            {
+                var header = sheet.CreateRow(0);
+                header.CreateCell(1).SetCellValue("图号");
+                header.CreateCell(2).SetCellValue("图名");
+                header.CreateCell(4).SetCellValue("备注");
+                var row = sheet.CreateRow(1);
+                for (int c = 1; c <= 4; c++) row.CreateCell(c).SetCellValue("v" + c);
+            });
+
+            foreach (DataTable read in new[] { ExcelHelper.ExcelToDataTable(path, true), ExcelHelper.ExcelToDicDataTable(path, true)["Sheet1"] })
+            {
+                Assert.Equal(new[] { "图号", "图名", "column4", "备注" }, read.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Equal(new object[] { "v1", "v2", "v3", "v4" }, read.Rows[0].ItemArray);
+            }
+        }
+
+        [Fact]
+        public void ExcelFailuresReachTheCaller()
+        {
+            string dir = TempDir();
+            string unwritable = Path.Combine(dir, "missing-folder", "book.xlsx");
+            DataTable table = new DataTable();
+            table.Columns.Add("图号");
+            table.Rows.Add("FA-1");
+            Assert.False(ExcelHelper.DataTableToExcel(table, unwritable));
+            Assert.ThrowsAny<Exception>(() => ExcelHelper.OutputExcel(new Dictionary<string, DataTable> { ["图纸"] = table }, unwritable));
+
+            // a numeric header cell cannot be read as a column name
+            string numeric = Workbook(Path.Combine(dir, "numeric.xlsx"), sheet =>
+            {
+                sheet.CreateRow(0).CreateCell(0).SetCellValue(2024);
+                sheet.CreateRow(1).CreateCell(0).SetCellValue("FA-1");
+            });
+            Assert.Null(ExcelHelper.ExcelToDataTable(numeric, true));
+        }
+
         private static DataTable People()
         {
             DataTable table = new DataTable();
@@ -120,6 +168,32 @@ namespace Tests
             Assert.Equal("李四", SQLiteHelper.ReadDBTable("people", db).Rows[1]["Name"].ToString());
             DataTable async = await SQLiteHelper.ReadDBTableAsync("people", db);
             Assert.Equal(2, async.Rows.Count);
+        }
+
+        [Fact]
+        public void SqliteKeepsTablesWithoutRowsAndLongBlobsAndDropsEveryTable()
+        {
+            string db = Path.Combine(TempDir(), "data.db");
+            SQLiteHelper.CreateDB(db);
+            DataTable empty = People().Clone();
+            SQLiteHelper.SaveDBTable(empty, "empty", db);
+            SQLiteHelper.SaveDBTable(new List<KeyValuePair<DataTable, string>> { new KeyValuePair<DataTable, string>(People(), "people"), new KeyValuePair<DataTable, string>(empty, "none") }, db);
+            Assert.True(SQLiteHelper.HasTable("empty", db));
+            Assert.True(SQLiteHelper.HasTable("none", db));
+            Assert.Equal(2, SQLiteHelper.ReadDBTable("people", db).Rows.Count);
+
+            byte[] blob = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
+            using (var connection = new System.Data.SQLite.SQLiteConnection("data source = " + db))
+            {
+                connection.Open();
+                var command = new System.Data.SQLite.SQLiteCommand("CREATE TABLE blobs (data BLOB); INSERT INTO blobs VALUES (@data);", connection);
+                command.Parameters.AddWithValue("@data", blob);
+                command.ExecuteNonQuery();
+            }
+            Assert.Equal(blob, Convert.FromBase64String(SQLiteHelper.ReadDBTable("blobs", db, new HashSet<int> { 0 }).Rows[0][0].ToString()));
+
+            SQLiteHelper.DropDbTables(db);
+            Assert.Empty(SQLiteHelper.ReadALLDBTable(db));
         }
 
         [Fact]
@@ -266,6 +340,21 @@ namespace Tests
             CustomException error = new CustomException(42, "坏了", new IOException("io"));
             Assert.Equal(42, error.ErrorCode);
             Assert.IsType<IOException>(error.InnerException);
+        }
+
+        [Fact]
+        public void TrackingReadsItsConnectionFromTheSettingsFileAndAnUnmatchedMachineIsNoValidUser()
+        {
+            File.WriteAllText(Path.Combine(AddinHost.Bin, "PriviNor.dll.config"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><connectionStrings><add name=\"ProofreadSql\" " +
+                "connectionString=\"Server=127.0.0.1,1;Database=TrackingDB;User ID=u;Password=p;Connect Timeout=1\" /></connectionStrings></configuration>");
+            using (var context = new PriviNor.SQLite.Data.RevitTrackingDbContext())
+                Assert.Contains("127.0.0.1,1", context.Database.Connection.ConnectionString);
+
+            CurrentUser.Initialize();
+            Assert.True(SpinWait.SpinUntil(() => CurrentUser.Id.HasValue, 60000));
+            Assert.Equal(-1, CurrentUser.Id);
+            Assert.False(CurrentUser.IsValid);
         }
 
         [Fact]

@@ -44,6 +44,15 @@ namespace PriviNor.Exceptions
 
         protected CustomException(System.Runtime.Serialization.SerializationInfo serializationInfo, System.Runtime.Serialization.StreamingContext context) : base(serializationInfo, context)
         {
+            ErrorCode = serializationInfo.GetInt32(nameof(ErrorCode));
+            DisplayMessage = serializationInfo.GetString(nameof(DisplayMessage));
+        }
+
+        public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue(nameof(ErrorCode), ErrorCode);
+            info.AddValue(nameof(DisplayMessage), DisplayMessage);
         }
     }
 }

@@ -143,6 +143,12 @@ namespace RenvaZa.Email
                         LogHelper.Info($"邮件发送失败：" + ex.Message);
                         return false;
                     }
+                    finally
+                    {
+                        // Disposing the message also closes the attached file.
+                        mail.Dispose();
+                        smtp.Dispose();
+                    }
                     #endregion
                 }
 

@@ -103,10 +103,8 @@ namespace RenvaZa.Excel
                         {
                             try
                             {
-                                workbook.Write(fs);
-                            }
-                            catch (Exception ex)
-                            {
+                                // The stream stays open for the finally below, which flushes and closes it.
+                                workbook.Write(fs, true);
                             }
                             finally
                             {
@@ -116,12 +114,10 @@ namespace RenvaZa.Excel
                         }
 
                     }
-                    catch
+                    finally
                     {
-
+                        workbook.Close();
                     }
-
-                    workbook.Close();
                     return true;
                 }
                 else
@@ -183,10 +179,9 @@ namespace RenvaZa.Excel
                                     if (rowCount > 0)
                                     {
                                         IRow firstRow = sheet.GetRow(0);//第一行
-                                        // PhysicalNumberOfCells counts the cells that exist, not
-                                        // the span. Header cells in columns A, B and D give 3, so
-                                        // the loops below stop before index 3.
-                                        int cellCount = firstRow.PhysicalNumberOfCells; //列数//只能得到表格中百分百占空格的行数
+                                        // LastCellNum is one past the last cell index, so gaps in
+                                        // the header row are counted: cells in A, B and D give 4.
+                                        int cellCount = firstRow.LastCellNum; //列数
                                         #region "列数"
                                         if (isColumnName)
                                         {
@@ -194,11 +189,10 @@ namespace RenvaZa.Excel
                                             for (int c = firstRow.FirstCellNum; c < cellCount; c++)
                                             {
                                                 cell = firstRow.GetCell(c);
-                                                if (cell != null && cell.StringCellValue != null)
-                                                {
-                                                    column = new DataColumn(cell.StringCellValue);
-                                                    dataTable.Columns.Add(column);
-                                                }
+                                                // A gap in the header gets a generated name, so every
+                                                // sheet column keeps its own table column.
+                                                column = new DataColumn(cell != null && cell.StringCellValue != null ? cell.StringCellValue : "column" + (c + 1));
+                                                dataTable.Columns.Add(column);
                                             }
                                         }
                                         else
@@ -223,13 +217,11 @@ namespace RenvaZa.Excel
                                             if (row != null)
                                             {
                                                 dataRow = dataTable.NewRow();
-                                                // dataRow[j] uses the sheet column index as the
-                                                // table column index. This reads correctly only when
-                                                // the columns start at sheet column A and none were
-                                                // skipped.
-                                                for (int j = row.FirstCellNum; j < cellCount; j++)//列数
+                                                // Table column j holds sheet column j counted from
+                                                // the first header cell.
+                                                for (int j = 0; j < cellCount; j++)//列数
                                                 {
-                                                    cell = row.GetCell(j);
+                                                    cell = row.GetCell(j + firstRow.FirstCellNum);
                                                     if (cell == null)
                                                     {
 
@@ -274,6 +266,7 @@ namespace RenvaZa.Excel
                         catch (Exception ex)
                         {
                             string str = ex.Message;
+                            throw;
                         }
                         finally
                         {
@@ -329,7 +322,7 @@ namespace RenvaZa.Excel
                                     if (rowCount > 0)
                                     {
                                         IRow firstRow = sheet.GetRow(0);//第一行
-                                        // Unlike the single-sheet reader, LastCellNum is one past
+                                        // As in the single-sheet reader, LastCellNum is one past
                                         // the last cell index, so gaps in the header row are
                                         // counted: cells in A, B and D give 4.
                                         int cellCount = firstRow.LastCellNum; //列数
@@ -339,11 +332,10 @@ namespace RenvaZa.Excel
                                             for (int c = firstRow.FirstCellNum; c < cellCount; c++)
                                             {
                                                 ICell cell = firstRow.GetCell(c);
-                                                if (cell != null && cell.StringCellValue != null)
-                                                {
-                                                    DataColumn column = new DataColumn(cell.StringCellValue);
-                                                    dtTable.Columns.Add(column);
-                                                }
+                                                // A gap in the header gets a generated name, so every
+                                                // sheet column keeps its own table column.
+                                                DataColumn column = new DataColumn(cell != null && cell.StringCellValue != null ? cell.StringCellValue : "column" + (c + 1));
+                                                dtTable.Columns.Add(column);
                                             }
                                         }
                                         else
@@ -355,15 +347,18 @@ namespace RenvaZa.Excel
                                             }
                                         }
 
+                                        // Table column j holds sheet column j counted from the first
+                                        // header cell.
+                                        cellCount = dtTable.Columns.Count;
                                         for (int i = startRow; i <= rowCount; i++)//总行数
                                         {
                                             IRow row = sheet.GetRow(i);
                                             if (row != null)
                                             {
                                                 DataRow dataRow = dtTable.NewRow();
-                                                for (int j = row.FirstCellNum; j < cellCount; j++)//列数
+                                                for (int j = 0; j < cellCount; j++)//列数
                                                 {
-                                                    ICell cell = row.GetCell(j);
+                                                    ICell cell = row.GetCell(j + firstRow.FirstCellNum);
                                                     if (cell == null)
                                                     {
 
@@ -406,7 +401,8 @@ namespace RenvaZa.Excel
                     }
                     catch (Exception ex)
                     {
-                        LogHelper.Info("读取表格出错：" + filePath, ex);
+                        LogHelper.Error("读取表格出错：" + filePath, ex);
+                        return null;
                     }
                     finally
                     {
@@ -511,10 +507,11 @@ namespace RenvaZa.Excel
 
                     try
                     {
-                        // The file is created and truncated before the workbook is serialised.
-                        // Serialising into memory first means the file receives the whole workbook
-                        // in one write.
-                        using (FileStream fs = new FileStream(exportPath, FileMode.Create))
+                        // The file is opened without truncating it and cut to the new length only
+                        // after the workbook is written. Serialising into memory first means the file
+                        // receives the whole workbook in one write, and a failed serialisation leaves
+                        // it as it was.
+                        using (FileStream fs = new FileStream(exportPath, FileMode.OpenOrCreate))
                         {
                             try
                             {
@@ -525,10 +522,12 @@ namespace RenvaZa.Excel
                                         workbook.Write(memoryStream);
                                         byte[] content = memoryStream.ToArray();
                                         fs.Write(content, 0, content.Length);
+                                        fs.SetLength(content.Length);
                                         workbook = null;
                                     }
                                     catch
                                     {
+                                        throw;
                                     }
                                     finally
                                     {
@@ -541,7 +540,7 @@ namespace RenvaZa.Excel
                             }
                             catch (Exception ex)
                             {
-
+                                throw;
                             }
                             finally
                             {
@@ -553,13 +552,15 @@ namespace RenvaZa.Excel
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
             }
             catch
             {
-
+                // Any failure, an invalid sheet name or a file that cannot be written, is passed
+                // on to the caller.
+                throw;
             }
         }
 
@@ -621,7 +622,7 @@ namespace RenvaZa.Excel
         /// <summary>
         /// Reads every sheet through OleDb into a DataSet, one table per sheet, named as OleDb
         /// reports it (for example "Sheet1$"). Returns null only when the path has no extension.
-        /// Any error ends reading and returns the tables collected so far.
+        /// Any error ends reading and is passed on to the caller.
         /// </summary>
         public static DataSet ToDataTable(string filePath)
         {
@@ -674,6 +675,7 @@ namespace RenvaZa.Excel
             }
             catch
             {
+                throw;
             }
             finally
             {

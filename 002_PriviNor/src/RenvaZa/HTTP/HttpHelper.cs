@@ -27,10 +27,14 @@ namespace RenvaZa.HTTP
                 request.KeepAlive = true;
                 // Timeout is in milliseconds: GetResponse waits at most one second.
                 request.Timeout = 1000;
-                var myStreamReader = new StreamReader(request.GetResponse().GetResponseStream());
-                var stringBuilder = new StringBuilder();
-                stringBuilder.Append(myStreamReader.ReadToEnd());
-                return stringBuilder.ToString();
+                // Disposing the response returns its connection to the pool.
+                using (var response = request.GetResponse())
+                using (var myStreamReader = new StreamReader(response.GetResponseStream()))
+                {
+                    var stringBuilder = new StringBuilder();
+                    stringBuilder.Append(myStreamReader.ReadToEnd());
+                    return stringBuilder.ToString();
+                }
             }
             catch (Exception ex)
             {
@@ -52,11 +56,15 @@ namespace RenvaZa.HTTP
                 request.ContentType = "application/json";
                 request.KeepAlive = true;
                 request.Timeout = 1000;
-                var myStreamReader = new StreamReader(request.GetResponse().GetResponseStream());
-                var stringBuilder = new StringBuilder();
-                stringBuilder.Append(myStreamReader.ReadToEnd());
+                // Disposing the response returns its connection to the pool.
+                using (var response = request.GetResponse())
+                using (var myStreamReader = new StreamReader(response.GetResponseStream()))
+                {
+                    var stringBuilder = new StringBuilder();
+                    stringBuilder.Append(myStreamReader.ReadToEnd());
 
-                return stringBuilder.ToString();
+                    return stringBuilder.ToString();
+                }
             }
             catch (Exception ex)
             {
@@ -89,10 +97,14 @@ namespace RenvaZa.HTTP
                 // These are set after the body is written; Timeout still bounds GetResponse.
                 request.KeepAlive = true;
                 request.Timeout = 1000;
-                var myStreamReader = new StreamReader(request.GetResponse().GetResponseStream());
-                var stringBuilder = new StringBuilder();
-                stringBuilder.Append(myStreamReader.ReadToEnd());
-                return stringBuilder.ToString();
+                // Disposing the response returns its connection to the pool.
+                using (var response = request.GetResponse())
+                using (var myStreamReader = new StreamReader(response.GetResponseStream()))
+                {
+                    var stringBuilder = new StringBuilder();
+                    stringBuilder.Append(myStreamReader.ReadToEnd());
+                    return stringBuilder.ToString();
+                }
             }
             catch (Exception ex)
             {
@@ -124,11 +136,15 @@ namespace RenvaZa.HTTP
                 }
                 request.KeepAlive = true;
                 request.Timeout = 1000;
-                var myStreamReader = new StreamReader(request.GetResponse().GetResponseStream());
-                var stringBuilder = new StringBuilder();
-                stringBuilder.Append(myStreamReader.ReadToEnd());
+                // Disposing the response returns its connection to the pool.
+                using (var response = request.GetResponse())
+                using (var myStreamReader = new StreamReader(response.GetResponseStream()))
+                {
+                    var stringBuilder = new StringBuilder();
+                    stringBuilder.Append(myStreamReader.ReadToEnd());
 
-                return stringBuilder.ToString();
+                    return stringBuilder.ToString();
+                }
             }
             catch (Exception ex)
             {

@@ -29,8 +29,8 @@ namespace RenvaZa.IMG
                 {
                     quality -= 10;
                     compressedData = CompressImage(originalImage, quality, width, height);
-                    // Width shrinks only when lowering quality alone did not fit.
-                    if (compressedData.Length > targetSizeInKB * 1024)
+                    // Width shrinks only when lowering quality alone did not fit, and never to zero.
+                    if (compressedData.Length > targetSizeInKB * 1024 && width > widthReductionStep)
                     {
                         width -= widthReductionStep;
                         // Keeps the aspect ratio: a 4000×3000 image at width 3900 gets height

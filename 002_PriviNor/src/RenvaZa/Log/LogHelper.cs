@@ -117,7 +117,9 @@ namespace RenvaZa.Log
             // parses to its midnight, which is earlier, so it is deleted. The newest seven
             // calendar days, today included, are kept.
             DateTime sevenDaysAgo = DateTime.Now.AddDays(-DAYS_TO_RETAIN_LOGS);
-            List<string> logFiles = Directory.GetFiles(directoryPath, "*.log", SearchOption.TopDirectoryOnly)
+            // "*.log*" also finds the size-rolled backups such as 2024-01-01.log.1, which are
+            // judged by their last write time.
+            List<string> logFiles = Directory.GetFiles(directoryPath, "*.log*", SearchOption.TopDirectoryOnly)
                 .Where(file =>
                 {
                     try
@@ -190,7 +192,12 @@ namespace RenvaZa.Log
                 return LogManager.GetLogger("Default");
             }
             string loggerName = System.IO.Path.GetFileNameWithoutExtension(callingAssembly.Location);
-            if (!_initializedProjects.Contains(loggerName))
+            bool initialized;
+            lock (_lockObject)
+            {
+                initialized = _initializedProjects.Contains(loggerName);
+            }
+            if (!initialized)
             {
                 Initialize(); // 初始化默认logger
                 return LogManager.GetLogger("Default");

@@ -35,9 +35,15 @@ namespace RenvaZa.SQLite
                 SQLiteCommand sliteCommand = connection.CreateCommand();
                 sliteCommand.CommandText = "SELECT name FROM sqlite_master where type='table';";
                 SQLiteDataReader sReader = sliteCommand.ExecuteReader();
+                // The names are read first: a table cannot be dropped while the reader is open.
+                List<string> tableNames = new List<string>();
                 while (sReader.Read())
                 {
-                    string table_name = Convert.ToString(sReader[0]);
+                    tableNames.Add(Convert.ToString(sReader[0]));
+                }
+                sReader.Close();
+                foreach (string table_name in tableNames)
+                {
                     string queryString = "Drop Table " + QuoteName(table_name);
                     sliteCommand.Reset();
                     sliteCommand.CommandText = queryString;
@@ -304,8 +310,8 @@ namespace RenvaZa.SQLite
 
                                         if (sReader[i].ToString().Length > 0)
                                         {
-                                            byte[] bt = new byte[1024];
-                                            long lt = sReader.GetBytes(i, 0, bt, 0, 1024);
+                                            byte[] bt = new byte[sReader.GetBytes(i, 0, null, 0, 0)];
+                                            long lt = sReader.GetBytes(i, 0, bt, 0, bt.Length);
                                             List<byte> ltBtBak = new List<byte>();
                                             for (int i2 = 0; i2 < lt; i2++)
                                             {
@@ -388,6 +394,9 @@ namespace RenvaZa.SQLite
                                     sql += QuoteName(dataTable.Columns[i]?.ToString()) + " TEXT";
                                 }
                                 sql += " );";
+                                // Created on its own, so a table without rows exists too.
+                                sliteCommand.CommandText = sql;
+                                sliteCommand.ExecuteNonQuery();
                                 for (int i = 0; i < dataTable.Rows.Count; i++) //添加插入数据
                                 {
                                     if (i != 0)
@@ -486,6 +495,9 @@ namespace RenvaZa.SQLite
                         sql = sql + QuoteName(dataTable.Columns[i]?.ToString()) + " TEXT";
                     }
                     sql += " );";
+                    // Created on its own, so a table without rows exists too.
+                    sliteCommand.CommandText = sql;
+                    sliteCommand.ExecuteNonQuery();
                     for (int i = 0; i < dataTable.Rows.Count; i++)
                     {
                         if (i != 0)

@@ -9,7 +9,7 @@ namespace PriviNor.SQLite.Data
     /// </summary>
     public class RevitTrackingDbContext : DbContext
     {
-        public RevitTrackingDbContext() : base(TrackingService.ConnStr)
+        public RevitTrackingDbContext() : base(TrackingService.GetConnectionString())
         {
             // 性能最佳配置：不需要跟踪任何更改
             Configuration.AutoDetectChangesEnabled = false;

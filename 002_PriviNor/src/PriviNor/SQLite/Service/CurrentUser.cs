@@ -137,6 +137,6 @@ namespace PriviNor.SQLite.Service
         /// <summary>
         /// 当前是否已识别到有效用户
         /// </summary>
-        public static bool IsValid => Id.HasValue;
+        public static bool IsValid => Id.HasValue && Id.Value != -1;
     }
 }

@@ -19,9 +19,10 @@ namespace PriviNor.SQLite.Service
     /// </summary>
     public static class TrackingService
     {
-        public static readonly string ConnStr =
-            @"Server=db.example;Database=TrackingDB;User ID=<user>;Password=<password>;";
-        private static string GetConnectionString()
+        // Empty, so the connection, with its account, comes from the settings file and is not
+        // built into the assembly.
+        public static readonly string ConnStr = "";
+        internal static string GetConnectionString()
         {
             if (string.IsNullOrEmpty(ConnStr))
             {

@@ -50,10 +50,12 @@ namespace Tests
 
         private static void Tab(IsoDxfWithFrameForm form, int index) => AddinHost.Get<TabControl>(form, "tabControl1").SelectedIndex = index;
 
-        /// <summary>Sets the output folder, lists the pipes of /ZONE-WATER and sets prefix and start number on tab 2.</summary>
+        /// <summary>Sets the output folder and fonts, lists the pipes of /ZONE-WATER and sets prefix and start number on tab 2.</summary>
         private void PrepareSheets(IsoDxfWithFrameForm form)
         {
             AddinHost.Get<TextBox>(form, "txtOutput").Text = output;
+            AddinHost.Get<TextBox>(form, "txtfont").Text = ConverterTests.Frame;
+            AddinHost.Get<TextBox>(form, "txtbigfont").Text = ConverterTests.Frame;
             CurrentElement.Element = DbElement.GetElement("/ZONE-WATER");
             AddinHost.Click(form, "add_bt");
             Tab(form, 1);
@@ -127,8 +129,6 @@ namespace Tests
             {
                 var form = AddinHost.Open();
                 PrepareSheets(form);
-                AddinHost.Get<TextBox>(form, "txtfont").Text = ConverterTests.Frame;
-                AddinHost.Get<TextBox>(form, "txtbigfont").Text = ConverterTests.Frame;
                 AddinHost.Click(form, "btopiso");
                 // the job is saved by the click itself, before the converter starts
                 Assert.True(File.Exists(Path.Combine(LhpFolder(), "FA0101.json")));
@@ -155,8 +155,6 @@ namespace Tests
             {
                 var form = AddinHost.Open();
                 PrepareSheets(form);
-                AddinHost.Get<TextBox>(form, "txtfont").Text = ConverterTests.Frame;
-                AddinHost.Get<TextBox>(form, "txtbigfont").Text = ConverterTests.Frame;
                 // the listed pipes have no branches now, so ISODRAFT writes no sheet
                 string model = Path.Combine(output, "model.txt");
                 File.WriteAllText(model, "SITE /SITE-FA0101\n  ZONE /ZONE-WATER\n    PIPE /P-101\n    PIPE /P-102\n");

@@ -397,6 +397,7 @@ namespace RenvaZa.SQLite
                                 // Created on its own, so a table without rows exists too.
                                 sliteCommand.CommandText = sql;
                                 sliteCommand.ExecuteNonQuery();
+                                sql = "";
                                 for (int i = 0; i < dataTable.Rows.Count; i++) //添加插入数据
                                 {
                                     if (i != 0)
@@ -498,6 +499,7 @@ namespace RenvaZa.SQLite
                     // Created on its own, so a table without rows exists too.
                     sliteCommand.CommandText = sql;
                     sliteCommand.ExecuteNonQuery();
+                    sql = "";
                     for (int i = 0; i < dataTable.Rows.Count; i++)
                     {
                         if (i != 0)

@@ -7,12 +7,12 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build ExportISO.slnx -v quiet -nologo
 export MONO_IOMAP=all
-addin=003_RenvoZoThermalMachineryExportISO/src/bin/Debug/net48
+addin=RenvoZo.ThermalMachinery.ExportISO/bin/Debug/net48
 sql=stubs/SqlServer/bin/Debug/net48
 port=${SQL_PORT:-14330}
 sed -e "s/Server=203\.0\.113\.10;/Server=127.0.0.1,$port;/" \
     -e "s#value=\"[^\"]*pdmsdb\"#value=\"$PWD/stubs/Pdms/templates\"#" \
-    003_RenvoZoThermalMachineryExportISO/src/App.config > "$addin/RenvoZo.ThermalMachinery.ExportISO.dll.config"
+    RenvoZo.ThermalMachinery.ExportISO/App.config > "$addin/RenvoZo.ThermalMachinery.ExportISO.dll.config"
 mono "$sql/SqlServer.exe" "$port" "$sql" &
 sqlpid=$!
 trap 'kill $sqlpid' EXIT

@@ -1,5 +1,5 @@
 // Replacement for the netDxf library, which the package registry does not serve: only the types
-// and members that 001_ExportISOEXE and 003's ReadFrameAttri call, written from those callers.
+// and members that ExportISOEXE and the add-in's ReadFrameAttri call, written from those callers.
 using System;
 using System.Globalization;
 

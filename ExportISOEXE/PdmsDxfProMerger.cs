@@ -1,5 +1,5 @@
 using ExportISOEXE.DataStrc;
-using ExportISOEXE.Utitilies;
+using ExportISOEXE.Utilities;
 using ExportISOEXE.View;
 using RenvaZa.Log;
 using netDxf;
@@ -122,14 +122,14 @@ namespace ExportISOEXE
             this.m_FormVM = formVM;
             this.Lst_LoadIsoPaths = isoPaths;
 
-            m_PraseISODxf = new ExportISOEXE.Utitilies.PraseISODxf(formVM, isoPaths);
+            m_PraseISODxf = new ExportISOEXE.Utilities.PraseISODxf(formVM, isoPaths);
         }
         private netDxf.DxfDocument frameDoc { get; set; }
         private string[] lines { get; set; }
 
         private List<string> Lst_LoadIsoPaths { get; set; } = new List<string>();
 
-        public ExportISOEXE.Utitilies.PraseISODxf m_PraseISODxf { get; set; }
+        public ExportISOEXE.Utilities.PraseISODxf m_PraseISODxf { get; set; }
 
         // 存储图框吃完安全距离的矩形
         public BoundboxUV FrameStempRangeBox = new BoundboxUV();

@@ -1,5 +1,5 @@
 using ExportISOEXE.DataStrc;
-using ExportISOEXE.Utitilies;
+using ExportISOEXE.Utilities;
 using RenvaZa.Json;
 using RenvaZa.Log;
 using System;
@@ -15,7 +15,7 @@ namespace ExportISOEXE
 		{
 			try
 			{
-				ExportISOEXE.Utitilies.ProgramStartInit.Init();
+				ExportISOEXE.Utilities.ProgramStartInit.Init();
 				if (args.Length > 0)
 				{
 					string jsonPath = args[0];

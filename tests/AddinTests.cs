@@ -9,7 +9,7 @@ using Aveva.Pdms.Shared;
 using RenvaZa;
 using RenvaZa.Json;
 using RenvoZo.ThermalMachinery.ExportISO.DataStru;
-using RenvoZo.ThermalMachinery.ExportISO.Utitilies;
+using RenvoZo.ThermalMachinery.ExportISO.Utilities;
 using RenvoZo.ThermalMachinery.ExportISO.View;
 using SqlServerStandIn;
 using Xunit;

@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using ExportISOEXE;
 using ExportISOEXE.DataStrc;
-using ExportISOEXE.Utitilies;
+using ExportISOEXE.Utilities;
 using netDxf;
 using netDxf.Entities;
 using PdfSharp.Pdf;

@@ -1,4 +1,4 @@
-using ExportISOEXE.Utitilies;
+using ExportISOEXE.Utilities;
 using netDxf;
 using netDxf.Entities;
 using System;

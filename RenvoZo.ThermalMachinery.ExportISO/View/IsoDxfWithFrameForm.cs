@@ -18,7 +18,7 @@ using System.Windows.Forms;
 using RenvaZa.Json;
 using RenvaZa.Log;
 using RenvoZo.ThermalMachinery.ExportISO.DataStru;
-using RenvoZo.ThermalMachinery.ExportISO.Utitilies;
+using RenvoZo.ThermalMachinery.ExportISO.Utilities;
 
 namespace RenvoZo.ThermalMachinery.ExportISO.View
 {

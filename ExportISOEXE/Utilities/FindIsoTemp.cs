@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     /// <summary>
     /// Finds template files for the project code taken from a window title on a fixed network

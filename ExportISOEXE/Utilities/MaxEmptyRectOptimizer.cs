@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     /// <summary>
     /// Finds the largest axis-aligned rectangle free of segment bounding boxes inside the extents

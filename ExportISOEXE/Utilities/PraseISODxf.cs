@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     public class PraseISODxf
     {

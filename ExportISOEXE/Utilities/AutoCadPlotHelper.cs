@@ -12,7 +12,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
 	public class AutoCadPlotHelper
 	{
@@ -143,7 +143,7 @@ namespace ExportISOEXE.Utitilies
 		// 生成脚本内容
 		private void GenerateScriptFile(string paperSize, string pdfPath, string bottomLeft, string topRight, string outputScriptPath)
 		{
-			string embeddedResource = "ExportISOEXE.ResourseFile.template.txt";
+			string embeddedResource = "ExportISOEXE.ResourceFile.template.txt";
 			string content;
 
 			using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embeddedResource))

@@ -14,7 +14,7 @@ using System.Windows.Forms;
 using ComboBox = System.Windows.Forms.ComboBox;
 using TextBox = System.Windows.Forms.TextBox;
 
-namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
+namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
 {
     // ListView项状态跟踪类
     public class CheckListIsChange //检查已选文件栏中文件内容是否是最近一次保存的

@@ -9,7 +9,7 @@ using ExportISOEXE.DataStrc;
 using netDxf.Objects;
 using RenvaZa.Log;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     /// <summary>
     /// Moves model-space content into blocks and measures drawing extents; GetFrameRange must run

@@ -1,7 +1,7 @@
 using System.Configuration;
 using System.Reflection;
 
-namespace RenvoZo.ThermalMachinery.ExportISO.Utitilies
+namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
 {
     /// <summary>
     /// 读取插件自己的配置文件（程序集路径加".config"），而不是宿主程序的配置

@@ -1,7 +1,7 @@
 using netDxf;
 using System;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     /// <summary>
     ///  向量运算

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     public class MergePDF
     {

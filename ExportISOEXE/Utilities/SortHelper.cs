@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace ExportISOEXE.Utitilies
+namespace ExportISOEXE.Utilities
 {
     /// <summary>
     /// 排序调用Windows排序的方式

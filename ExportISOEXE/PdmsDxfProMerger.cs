@@ -19,7 +19,7 @@ namespace ExportISOEXE
     /// <summary>
     /// Places each isometric drawing into a copy of the frame template's title-block block, fills
     /// its attributes and scales the drawing geometry into the frame. It can write one combined
-    /// sheet (ExcuteMerge) or one file per drawing (ExcuteSingle).
+    /// sheet (ExecuteMerge) or one file per drawing (ExecuteSingle).
     /// </summary>
     public class PdmsDxfProMerger
     {
@@ -122,14 +122,14 @@ namespace ExportISOEXE
             this.m_FormVM = formVM;
             this.Lst_LoadIsoPaths = isoPaths;
 
-            m_PraseISODxf = new ExportISOEXE.Utilities.PraseISODxf(formVM, isoPaths);
+            m_ParseISODxf = new ExportISOEXE.Utilities.ParseISODxf(formVM, isoPaths);
         }
         private netDxf.DxfDocument frameDoc { get; set; }
         private string[] lines { get; set; }
 
         private List<string> Lst_LoadIsoPaths { get; set; } = new List<string>();
 
-        public ExportISOEXE.Utilities.PraseISODxf m_PraseISODxf { get; set; }
+        public ExportISOEXE.Utilities.ParseISODxf m_ParseISODxf { get; set; }
 
         // 存储图框吃完安全距离的矩形
         public BoundboxUV FrameStempRangeBox = new BoundboxUV();
@@ -142,7 +142,7 @@ namespace ExportISOEXE
         /// saves it as merge.dxf in the ISO folder. If the frame file cannot be found, it does
         /// nothing and logs nothing.
         /// </summary>
-        public void ExcuteMerge()
+        public void ExecuteMerge()
         {
             LogHelper.Info("合并dxf开始");
             //1.获取设定的图框模板位置
@@ -319,12 +319,12 @@ namespace ExportISOEXE
                             LogHelper.Info("读取ISO.dxf文件完成：" + isoPath);
                             // The parser is given the drawing index. zoomScale is read after this
                             // call because parsing sets it.
-                            List<EntityObject> resFrameIsoEntities = m_PraseISODxf.ParsePdmsDxfManually(lines, this.frameDoc, this.frameDrawingBounds, i);
+                            List<EntityObject> resFrameIsoEntities = m_ParseISODxf.ParsePdmsDxfManually(lines, this.frameDoc, this.frameDrawingBounds, i);
                             LogHelper.Info("解析ISO.dxf文件完成：" + isoPath);
 
-                            double zoomScale = m_PraseISODxf.zoomScale;
+                            double zoomScale = m_ParseISODxf.zoomScale;
 
-                            (List<EntityObject> left, List<EntityObject> right) = m_PraseISODxf.Classification(resFrameIsoEntities, oldName);
+                            (List<EntityObject> left, List<EntityObject> right) = m_ParseISODxf.Classification(resFrameIsoEntities, oldName);
                             LogHelper.Info("左右区域分类完成！");
                             LogHelper.Info($"基点坐标basePoint：{basePoint}");
                             if (left != null && left.Count > 0)
@@ -333,7 +333,7 @@ namespace ExportISOEXE
                                 var secondBasePoint = Vector3.Zero;
                                 if (m_FormVM.M_IsAdaptive)
                                 {
-                                    zoomScaleT = operate.GetLeftZoomScale(BoundboxUV, m_PraseISODxf, FrameStempRangeBox, ref secondBasePoint);
+                                    zoomScaleT = operate.GetLeftZoomScale(BoundboxUV, m_ParseISODxf, FrameStempRangeBox, ref secondBasePoint);
 
                                 }
                                 // In adaptive mode, GetLeftZoomScale replaces the scale and also
@@ -382,7 +382,7 @@ namespace ExportISOEXE
                 catch (Exception e)
                 {
                     LogHelper.Error("合并dxf失败！", e);
-                    // As in ExcuteSingle, errors here are logged and passed on to the caller
+                    // As in ExecuteSingle, errors here are logged and passed on to the caller
                     // after the progress window closes.
                     throw e;
                 }
@@ -401,7 +401,7 @@ namespace ExportISOEXE
         /// Writes one DXF per drawing, each on a freshly loaded frame, into ISO folder\SingleFile.
         /// It can then plot each file to PDF and merge the PDFs into merge.pdf.
         /// </summary>
-        public void ExcuteSingle(bool isExportPdf = false)
+        public void ExecuteSingle(bool isExportPdf = false)
         {
             LogHelper.Info("开始导出单个dxf！");
             AutoCadPlotHelper autoCadPlotHelper = new AutoCadPlotHelper();
@@ -576,10 +576,10 @@ namespace ExportISOEXE
                             Encoding GBK = Encoding.GetEncoding("gb2312");
                             this.lines = File.ReadAllLines(isoPath, GBK);
                             LogHelper.Info("读取ISO.dxf文件完成：" + isoPath);
-                            List<EntityObject> resFrameIsoEntities = m_PraseISODxf.ParsePdmsDxfManually(lines, this.frameDoc, this.frameDrawingBounds, i);
+                            List<EntityObject> resFrameIsoEntities = m_ParseISODxf.ParsePdmsDxfManually(lines, this.frameDoc, this.frameDrawingBounds, i);
                             LogHelper.Info("解析ISO.dxf文件完成：" + isoPath);
-                            double zoomScale = m_PraseISODxf.zoomScale;
-                            (List<EntityObject> left, List<EntityObject> right) = m_PraseISODxf.Classification(resFrameIsoEntities, oldName);
+                            double zoomScale = m_ParseISODxf.zoomScale;
+                            (List<EntityObject> left, List<EntityObject> right) = m_ParseISODxf.Classification(resFrameIsoEntities, oldName);
                             LogHelper.Info("左右区域分类完成！");
                             LogHelper.Info($"基点坐标basePoint：{basePoint}");
                             if (left != null && left.Count > 0)
@@ -588,7 +588,7 @@ namespace ExportISOEXE
                                 Vector3 secondBasePoint = Vector3.Zero;
                                 if (m_FormVM.M_IsAdaptive)
                                 {
-                                    zoomScaleT = blockOperate.GetLeftZoomScale(boundboxUV, m_PraseISODxf, FrameStempRangeBox, ref secondBasePoint);
+                                    zoomScaleT = blockOperate.GetLeftZoomScale(boundboxUV, m_ParseISODxf, FrameStempRangeBox, ref secondBasePoint);
 
                                 }
                                 Matrix3 scaleMatrix = Matrix3.Scale(zoomScaleT, zoomScaleT, zoomScaleT);

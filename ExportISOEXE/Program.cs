@@ -48,15 +48,15 @@ namespace ExportISOEXE
 							if (!isExportPdf)
 							{
 								LogHelper.Info("不需要导出PDF！");
-								if (t.M_IsMerge) pdmsDxfProMerger.ExcuteMerge();
-								else pdmsDxfProMerger.ExcuteSingle(false);
+								if (t.M_IsMerge) pdmsDxfProMerger.ExecuteMerge();
+								else pdmsDxfProMerger.ExecuteSingle(false);
 							}
 							else
 							{
 								LogHelper.Info("需要导出PDF！");
 								// PDF export always takes the single-sheet path, whatever
 								// M_IsMerge says.
-								pdmsDxfProMerger.ExcuteSingle(isExportPdf);
+								pdmsDxfProMerger.ExecuteSingle(isExportPdf);
 							}
 						}
 					}

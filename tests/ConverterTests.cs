@@ -63,11 +63,11 @@ namespace Tests
             return l.ToArray();
         }
 
-        private static (PraseISODxf parser, List<EntityObject> entities) Parse(bool tableLeft)
+        private static (ParseISODxf parser, List<EntityObject> entities) Parse(bool tableLeft)
         {
             FormVM job = new FormVM();
             job.dic_FileNameToDrawAddInfo["2_P-101B1_Sht_2.dxf"] = new DrawAddInfo { DrawNum = "FA-2", DrawName = "P-101/B1(2-2)" };
-            PraseISODxf parser = new PraseISODxf(job, new List<string> { "/x/1_P-101B1_Sht_1.dxf", "/x/2_P-101B1_Sht_2.dxf" });
+            ParseISODxf parser = new ParseISODxf(job, new List<string> { "/x/1_P-101B1_Sht_1.dxf", "/x/2_P-101B1_Sht_2.dxf" });
             DrawingBounds a1 = new DrawingBounds(DrawingSizeType.A1);
             List<EntityObject> entities = parser.ParsePdmsDxfManually(IsoSheet(tableLeft), new DxfDocument(), a1, 0);
             return (parser, entities);
@@ -128,7 +128,7 @@ namespace Tests
         {
             FormVM job = new FormVM();
             job.dic_FileNameToDrawAddInfo["2_P-101B1_Sht_2.dxf"] = new DrawAddInfo { DrawNum = "FA-2", DrawName = "P-101/B1(2-2)" };
-            PraseISODxf parser = new PraseISODxf(job, new List<string> { "/x/1_P-101B1_Sht_1.dxf", "/x/2_P-101B1_Sht_2.dxf" });
+            ParseISODxf parser = new ParseISODxf(job, new List<string> { "/x/1_P-101B1_Sht_1.dxf", "/x/2_P-101B1_Sht_2.dxf" });
             DrawingBounds a1 = new DrawingBounds(DrawingSizeType.A1);
 
             // the last row's merged text is pending when a label comes, and the label when the file ends
@@ -144,18 +144,18 @@ namespace Tests
         }
 
         [Fact]
-        public void SetMetrialTableWidthMeasuresFromTheNearestVerticalLine()
+        public void SetMaterialTableWidthMeasuresFromTheNearestVerticalLine()
         {
             BoundboxUV box = new BoundboxUV(new Vector2(0, 0), new Vector2(420, 297));
             List<Line> lines = new List<Line> { new Line(new Vector3(250, 0, 0), new Vector3(250, 297, 0)), new Line(new Vector3(320, 50, 0), new Vector3(320, 297, 0)) };
-            ConstVar.SetMetrialTableWidth(new Vector3(330, 280, 0), false, box, lines);
+            ConstVar.SetMaterialTableWidth(new Vector3(330, 280, 0), false, box, lines);
             Assert.Equal(100.2, ConstVar.IsoRightWidth, 6);
 
             // on the left, the first line as long as the nearest one sets the width
-            ConstVar.SetMetrialTableWidth(new Vector3(255, 280, 0), true, box, lines);
+            ConstVar.SetMaterialTableWidth(new Vector3(255, 280, 0), true, box, lines);
             Assert.Equal(250.2, ConstVar.IsoRightWidth, 6);
 
-            ConstVar.SetMetrialTableWidth(new Vector3(0, 0, 0), false, box, new List<Line>());
+            ConstVar.SetMaterialTableWidth(new Vector3(0, 0, 0), false, box, new List<Line>());
             Assert.Equal(250.2, ConstVar.IsoRightWidth, 6);
         }
 

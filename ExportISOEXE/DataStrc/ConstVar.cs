@@ -11,7 +11,7 @@ namespace ExportISOEXE.DataStrc
     public class ConstVar
     {
         /// <summary>
-        /// Mutable: SetMetrialTableWidth overwrites it, so its value depends on the last drawing
+        /// Mutable: SetMaterialTableWidth overwrites it, so its value depends on the last drawing
         /// processed.
         /// </summary>
         public static double IsoRightWidth = 136;
@@ -30,19 +30,19 @@ namespace ExportISOEXE.DataStrc
         public static readonly double DefaultFont_wf = 0.7;
         public static readonly double EnglishFont_wf = 0.66;
 
-        public static readonly string MetrialTableStr = "材料明细表";
-        public static readonly string MetrialTableStr_en = "BILL OF MATERIALS";
+        public static readonly string MaterialTableStr = "材料明细表";
+        public static readonly string MaterialTableStr_en = "BILL OF MATERIALS";
         public static readonly string ContStr = "CONT.";
         public static readonly string NumberStr = "编号";
         public static readonly string NumberStr_en = "NO.";
-        public static readonly string MetrialStr = "材料";
-        public static readonly string MetrialStr_en = "MATERIAL";
+        public static readonly string MaterialStr = "材料";
+        public static readonly string MaterialStr_en = "MATERIAL";
 
-        public static readonly string ConnnectDrawingStr = "CONNECTDRAWING";
+        public static readonly string ConnectDrawingStr = "CONNECTDRAWING";
 
 
         //计算材料明细表宽度以及CONT的横向坐标
-        public static void SetMetrialTableWidth(Vector3 MaterialTable_Pt, bool is_Left, BoundboxUV isorangeBox, List<Line> Parallel_YLines)
+        public static void SetMaterialTableWidth(Vector3 MaterialTable_Pt, bool is_Left, BoundboxUV isorangeBox, List<Line> Parallel_YLines)
         {
             // An empty line list leaves IsoRightWidth unchanged.
             if (Parallel_YLines.Count > 0)

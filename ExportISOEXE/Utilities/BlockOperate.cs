@@ -570,10 +570,10 @@ namespace ExportISOEXE.Utilities
 
 
         // 计算缩放比例
-        public double GetLeftZoomScale(BoundboxUV framerangeBox, PraseISODxf m_PraseISODxf, BoundboxUV FrameStempRange, ref Vector3 scaleBasept)
+        public double GetLeftZoomScale(BoundboxUV framerangeBox, ParseISODxf m_ParseISODxf, BoundboxUV FrameStempRange, ref Vector3 scaleBasept)
         {
             //调整缩放比例以模板框适应图框框
-            double zoomScale = m_PraseISODxf.zoomScale;
+            double zoomScale = m_ParseISODxf.zoomScale;
             // Both corners must be NaN to return the parsed scale unchanged; a box with only one
             // NaN corner goes on and yields NaN.
             if (Vector2.IsNaN(FrameStempRange.min) && Vector2.IsNaN(FrameStempRange.max))
@@ -582,12 +582,12 @@ namespace ExportISOEXE.Utilities
             }
 
             //恢复右下角空白区域
-            double rightmarginUV = framerangeBox.max.X - m_PraseISODxf.zoomScale * ConstVar.IsoRightWidth;
+            double rightmarginUV = framerangeBox.max.X - m_ParseISODxf.zoomScale * ConstVar.IsoRightWidth;
 
             //如果材料等级表在左边
-            if (m_PraseISODxf.is_Left)
+            if (m_ParseISODxf.is_Left)
             {
-                rightmarginUV = framerangeBox.min.X + m_PraseISODxf.zoomScale * ConstVar.IsoRightWidth;
+                rightmarginUV = framerangeBox.min.X + m_ParseISODxf.zoomScale * ConstVar.IsoRightWidth;
 
             }
 
@@ -599,7 +599,7 @@ namespace ExportISOEXE.Utilities
 
             //距离右侧完整料单和材料等级表
 
-            if (!m_PraseISODxf.is_Left)
+            if (!m_ParseISODxf.is_Left)
             {
                 //目标框的右边界超出右边界时，计算框体宽度
                 if (FrameStempRange.max.X > rightmarginUV)
@@ -623,34 +623,34 @@ namespace ExportISOEXE.Utilities
             }
 
 
-            DrawingBounds drawingBounds = new DrawingBounds(m_PraseISODxf.isorangeBox);
+            DrawingBounds drawingBounds = new DrawingBounds(m_ParseISODxf.isorangeBox);
             double Astandarscale = DrawingBounds.GetZoomScale(drawingBounds.DrawingST, DrawingSizeType.A2);
 
 
             // w2 and h2 are the template's usable size once the A2-scaled right area and lower
             // area are taken off.
-            double w2 = m_PraseISODxf.isorangeBox.max.X - m_PraseISODxf.isorangeBox.min.X - Astandarscale * ConstVar.IsoRightWidth;
-            double h2 = m_PraseISODxf.isorangeBox.max.Y - m_PraseISODxf.isorangeBox.min.Y - Astandarscale * ConstVar.IsoLowerHeight;
+            double w2 = m_ParseISODxf.isorangeBox.max.X - m_ParseISODxf.isorangeBox.min.X - Astandarscale * ConstVar.IsoRightWidth;
+            double h2 = m_ParseISODxf.isorangeBox.max.Y - m_ParseISODxf.isorangeBox.min.Y - Astandarscale * ConstVar.IsoLowerHeight;
 
             Vector3 p1;
             Vector3 p2 = Vector3.Zero;
 
-            double w3 = (FrameStempRange.max.X - framerangeBox.min.X) / m_PraseISODxf.zoomScale;
+            double w3 = (FrameStempRange.max.X - framerangeBox.min.X) / m_ParseISODxf.zoomScale;
 
-            if (!m_PraseISODxf.is_Left)//默认为不反向
+            if (!m_ParseISODxf.is_Left)//默认为不反向
             {
-                p1 = new Vector3(m_PraseISODxf.isorangeBox.min.X + (w2) / 2.0, m_PraseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
-                p2 = new Vector3(m_PraseISODxf.isorangeBox.min.X + w3 / 2.0, m_PraseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
+                p1 = new Vector3(m_ParseISODxf.isorangeBox.min.X + (w2) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
+                p2 = new Vector3(m_ParseISODxf.isorangeBox.min.X + w3 / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
             }
             else
             {
 
                 // With the table on the left, a further sixth of the template width is taken off
                 // the usable width.
-                double w4 = (m_PraseISODxf.isorangeBox.max.X - m_PraseISODxf.isorangeBox.min.X) / 6;
+                double w4 = (m_ParseISODxf.isorangeBox.max.X - m_ParseISODxf.isorangeBox.min.X) / 6;
                 w2 = w2 - w4;
-                p1 = new Vector3(m_PraseISODxf.isorangeBox.min.X + Astandarscale * ConstVar.IsoRightWidth + (w2) / 2.0, m_PraseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
-                p2 = new Vector3(m_PraseISODxf.isorangeBox.min.X + Astandarscale * ConstVar.IsoRightWidth + (w3 - Astandarscale * ConstVar.IsoRightWidth) / 2.0, m_PraseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
+                p1 = new Vector3(m_ParseISODxf.isorangeBox.min.X + Astandarscale * ConstVar.IsoRightWidth + (w2) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
+                p2 = new Vector3(m_ParseISODxf.isorangeBox.min.X + Astandarscale * ConstVar.IsoRightWidth + (w3 - Astandarscale * ConstVar.IsoRightWidth) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
 
             }
             //需要适应的缩放比
@@ -659,7 +659,7 @@ namespace ExportISOEXE.Utilities
             zoomScale = Math.Min(scaleFactual_w, scaleFactual_h) * ConstVar.AdaptiveScaleFactor;
             // Combines the scale change about p1 with the shift from p1 to p2; the caller gets it
             // through scaleBasept.
-            scaleBasept = (m_PraseISODxf.zoomScale - zoomScale) * p1 + (p2 - p1) * zoomScale;
+            scaleBasept = (m_ParseISODxf.zoomScale - zoomScale) * p1 + (p2 - p1) * zoomScale;
             return zoomScale;
 
         }

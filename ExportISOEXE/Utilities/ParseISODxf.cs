@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace ExportISOEXE.Utilities
 {
-    public class PraseISODxf
+    public class ParseISODxf
     {
         /// <summary>
         /// iso文件路径
@@ -17,7 +17,7 @@ namespace ExportISOEXE.Utilities
         List<string> Lst_LoadIsoPaths { get; set; } = new List<string>();
 
 
-        public PraseISODxf(FormVM formVM, List<string> isoPaths)
+        public ParseISODxf(FormVM formVM, List<string> isoPaths)
         {
             m_FormVM = formVM;
             Lst_LoadIsoPaths = isoPaths;
@@ -240,7 +240,7 @@ namespace ExportISOEXE.Utilities
             }
 
             //根据得到的材料表的位置，判断文字宽度
-            ConstVar.SetMetrialTableWidth(MaterialTable_Pt, is_Left, isorangeBox, Parallel_YLines);
+            ConstVar.SetMaterialTableWidth(MaterialTable_Pt, is_Left, isorangeBox, Parallel_YLines);
             LogHelper.Info(string.Format("设置材料表宽度完成：{0}", ConstVar.IsoRightWidth));
             return entities;
         }
@@ -668,8 +668,8 @@ namespace ExportISOEXE.Utilities
                     if (!isFindMaterialDetailText)
                     {
                         //通过材料详表这个文本进行比对
-                        if (text.Value == ConstVar.MetrialTableStr ||
-                            text.Value.ToUpper() == ConstVar.MetrialTableStr_en)
+                        if (text.Value == ConstVar.MaterialTableStr ||
+                            text.Value.ToUpper() == ConstVar.MaterialTableStr_en)
                         {
                             isFindMaterialDetailText = true;
                             this.MaterialTable_Pt = text.Position;
@@ -712,8 +712,8 @@ namespace ExportISOEXE.Utilities
                             // so later equality tests compare like with like.
                             num_X = position_x;
                         }
-                        else if (text.Value == ConstVar.MetrialStr ||
-                            text.Value.ToUpper() == ConstVar.MetrialStr_en)
+                        else if (text.Value == ConstVar.MaterialStr ||
+                            text.Value.ToUpper() == ConstVar.MaterialStr_en)
                         {
                             material_X = position_x;
                         }
@@ -807,7 +807,7 @@ namespace ExportISOEXE.Utilities
                             // text immediately after a continuation label is considered.
                             isFindCONTText = false;
                             //匹配到这个文字则处理
-                            if (text.Value.ToUpper().Contains(ConstVar.ConnnectDrawingStr))
+                            if (text.Value.ToUpper().Contains(ConstVar.ConnectDrawingStr))
                             {
                                 DrawAddInfo conndrawaddinfo = GetConnectInDrawAddInfo(text.Value, attriindex);
                                 if (conndrawaddinfo != null)
@@ -1060,7 +1060,7 @@ namespace ExportISOEXE.Utilities
         }
 
         /// <summary>
-        /// 解析Volyline
+        /// 解析Polyline
         /// </summary>
         /// <param name="i"></param>
         /// <returns></returns>

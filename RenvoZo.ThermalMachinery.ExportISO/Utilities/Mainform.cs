@@ -251,14 +251,14 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
                                 RenvaZa.Log.LogHelper.Info("找到包含std的文件目录：" + childDirName + "！");
                                 foreach(FileInfo fileInfo in childDirInfo.GetFiles())
                                 {
-                                    string somefileInfoPath=Path.Combine(IsoTempPath,fileInfo.Name);
+                                    string destPath=Path.Combine(IsoTempPath,fileInfo.Name);
                                     // Copy errors are not caught here, so one failing file stops
                                     // the search and the exception reaches the caller.
-                                    File.Copy(fileInfo.FullName, somefileInfoPath, true);
-                                    RenvaZa.Log.LogHelper.Info("复制该文件从：" + fileInfo.FullName + "--->>>" + somefileInfoPath + "！");
+                                    File.Copy(fileInfo.FullName, destPath, true);
+                                    RenvaZa.Log.LogHelper.Info("复制该文件从：" + fileInfo.FullName + "--->>>" + destPath + "！");
                                     // Add throws on a repeated name, but names within one folder
                                     // are unique, so each file name is added once.
-                                    dic_Output.Add(fileInfo.Name, somefileInfoPath);
+                                    dic_Output.Add(fileInfo.Name, destPath);
                                 }
                                 
                                 break;
@@ -344,7 +344,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
 
         public Dictionary<string, string> Read()
         {
-            Dictionary<string, string> m_Dic_FrameAttriDefinition = new Dictionary<string, string>();
+            Dictionary<string, string> dic_FrameAttriDefinition = new Dictionary<string, string>();
             if (ModelSpace != null)
             {
              
@@ -364,10 +364,10 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
                     else
                     {
                         
-                        Insert Attris = entity as Insert;
-                        if (Attris != null)
+                        Insert insert = entity as Insert;
+                        if (insert != null)
                         {
-                            foreach (var item in Attris.Attributes)
+                            foreach (var item in insert.Attributes)
                             {
                                 netDxf.Entities.Attribute attribute = item.Value;
                                 // The position is made relative to the insert point so the
@@ -378,7 +378,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
                                     Prompt = attribute.Tag + "：",
                                     Value = attribute.Value,
                                     Height = attribute.Height,
-                                    Position = attribute.Position - Attris.Position,
+                                    Position = attribute.Position - insert.Position,
                                     Rotation = attribute.Rotation,
                                     Color = attribute.Color,
                                     Layer = attribute.Layer,
@@ -395,10 +395,10 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
                                 };
                                 // The first insert that carries a tag wins; later inserts with the
                                 // same tag are ignored.
-                                if (m_Dic_FrameAttriDefinition.ContainsKey(attribute.Tag)) { continue; }
+                                if (dic_FrameAttriDefinition.ContainsKey(attribute.Tag)) { continue; }
                                 else
                                 {
-                                    m_Dic_FrameAttriDefinition.Add(attribute.Tag, attributeDefinition.Value?.ToString());
+                                    dic_FrameAttriDefinition.Add(attribute.Tag, attributeDefinition.Value?.ToString());
                                 }
                             }
                         }
@@ -409,13 +409,13 @@ namespace RenvoZo.ThermalMachinery.ExportISO.Utilities
                 for (int i = Doc.AttributeDefinitions.Count - 1; i >= 0; i--)
                 {
                     AttributeDefinition attributeDefinition = Doc.AttributeDefinitions.ElementAt(i);
-                    if (m_Dic_FrameAttriDefinition.ContainsKey(attributeDefinition.Tag)) { continue; }
-                    m_Dic_FrameAttriDefinition.Add(attributeDefinition.Tag, attributeDefinition.Value?.ToString());
+                    if (dic_FrameAttriDefinition.ContainsKey(attributeDefinition.Tag)) { continue; }
+                    dic_FrameAttriDefinition.Add(attributeDefinition.Tag, attributeDefinition.Value?.ToString());
                 }
             }
             
 
-            return m_Dic_FrameAttriDefinition;
+            return dic_FrameAttriDefinition;
         }
 
 

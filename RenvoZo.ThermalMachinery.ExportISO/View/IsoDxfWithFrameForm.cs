@@ -61,7 +61,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         private Dictionary<string, DrawAddInfo> dic_FileNameToDrawAddInfo = new Dictionary<string, DrawAddInfo>();
         private string ProjectName { get; set; }
         private string IsoTempPath { get; set; }
-        private ProjectSubItemData Datagridjson {  get; set; }
+        private ProjectSubItemData SubItemData {  get; set; }
         private string IsoDxfFilePath
         {get; set;}
         BackgroundWorker bgWorker;
@@ -121,7 +121,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         /// <summary>
         /// InitializeComponent must run first, since everything after it touches controls. The
         /// worker handlers are attached before Init so the Load event can start the staff query.
-        /// Init runs before Load, while IsLoaded is still true, so the restore steps show no
+        /// Init runs before Load, while IsLoading is still true, so the restore steps show no
         /// message boxes.
         /// </summary>
         public IsoDxfWithFrameForm(string windowTitle)
@@ -174,7 +174,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             _instance = null;
             base.OnFormClosed(e);
         }
-        bool IsLoaded;
+        bool IsLoading;
         /// <summary>
         /// Restores the window from "&lt;ProjectName&gt;.json" when that file exists, otherwise
         /// applies defaults. In both cases frameAttris ends up non-null before the UI visuals are
@@ -182,11 +182,11 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         /// </summary>
         private void Init(string windowTitle)
         {
-            IsLoaded = true;            
+            IsLoading = true;            
             FindIsoTemp findIsoTemp = new FindIsoTemp(windowTitle);
             this.ProjectName = findIsoTemp.ProjectName;
             this.IsoTempPath = findIsoTemp.IsoTempPath;
-            this.Datagridjson = CacheTools.Read<ProjectSubItemData>(ProjectName + "_SubItems.json");
+            this.SubItemData = CacheTools.Read<ProjectSubItemData>(ProjectName + "_SubItems.json");
             FormVM formVM = CacheTools.Read<FormVM>(ProjectName + ".json");
             if (formVM != null)
             {
@@ -262,7 +262,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 txtdrawcount.Text = formVM.M_DrawColCount;
                 cbselecttype.SelectedIndex = formVM.M_PBSelectIndex;
                 // Setting this raises RadioButton_CheckedChanged, which does nothing while
-                // IsLoaded is still true.
+                // IsLoading is still true.
                 radioButton1.Checked = formVM.M_IsSelectDefaultAttri;
             }
             else// 1. 未读取到json文件进行初始化
@@ -288,18 +288,18 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                     SetControlSelectItem(isotemp_cb, dic_IsoFileNameToPaths.Keys.FirstOrDefault(), dic_IsoFileNameToPaths.Values.FirstOrDefault());
                 }
                 //存放字体的路径
-                string ff1 = @"C:\Program Files\Autodesk\AutoCAD 2008\Fonts\ROMANS.SHX";
-                string ff2 = @"C:\Program Files\Autodesk\AutoCAD 2008\Fonts\HZF.SHX";
+                string defaultFontFile = @"C:\Program Files\Autodesk\AutoCAD 2008\Fonts\ROMANS.SHX";
+                string defaultBigFontFile = @"C:\Program Files\Autodesk\AutoCAD 2008\Fonts\HZF.SHX";
                 var acadFontsFolder = GetLatestAutoCADFontsFolder();
                 if (!string.IsNullOrEmpty(acadFontsFolder) && Directory.Exists(acadFontsFolder))
                 {
-                    SetControlSelectItem(this.txtfont, ff1, Path.Combine(acadFontsFolder, "ROMANS.SHX"));
-                    SetControlSelectItem(this.txtbigfont, ff2, Path.Combine(acadFontsFolder, "HZF.SHX"));
+                    SetControlSelectItem(this.txtfont, defaultFontFile, Path.Combine(acadFontsFolder, "ROMANS.SHX"));
+                    SetControlSelectItem(this.txtbigfont, defaultBigFontFile, Path.Combine(acadFontsFolder, "HZF.SHX"));
                 }
                 else
                 {
-                    SetControlSelectItem(this.txtfont, ff1, null);
-                    SetControlSelectItem(this.txtbigfont, ff2, null);
+                    SetControlSelectItem(this.txtfont, defaultFontFile, null);
+                    SetControlSelectItem(this.txtbigfont, defaultBigFontFile, null);
                     LogHelper.Info("未能找到AutoCAD字体路径：" + acadFontsFolder + "！");
                 }
 
@@ -356,7 +356,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         /// </summary>
         private bool? SetControlSelectItem(Control ctrl, string filename, string path)
         {
-            bool f = false;
+            bool isMissing = false;
             string tips = path;
             // 1. 判断路径是否存在框
             if (!string.IsNullOrEmpty(path))
@@ -364,24 +364,24 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 if (!File.Exists(path))
                 {
                     tips = $"该文件不存在：{path}";
-                    f = true;
+                    isMissing = true;
                 }
             }
             else
             {
                 tips = "未找到该文件，请重新选择！";
-                f = true;
+                isMissing = true;
             }
             // 2. 判断控件类型并设置值
             if (ctrl is ComboBox cb)
             {
                 cb.SelectedItem = filename;
             }
-            else if (ctrl is TextBox txtfont)
+            else if (ctrl is TextBox textBox)
             {
-                txtfont.Text = path;
+                textBox.Text = path;
                 // 如果文件存在，恢复正常颜色
-                if (f)
+                if (isMissing)
                 {
                     ctrl.ForeColor = Color.Red;
                 }
@@ -395,7 +395,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 return null;// 不支持的类型，直接返回
             }
             toolTip1.SetToolTip(ctrl, tips);
-            return f;
+            return isMissing;
         }
         #region 初始化图框下拉框
         /// <summary>
@@ -426,7 +426,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
 
         #region 窗体事件
         /// <summary>
-        /// Load fires after Init. Clearing IsLoaded here turns on the message boxes that
+        /// Load fires after Init. Clearing IsLoading here turns on the message boxes that
         /// SetAutoAttri and the other handlers suppress during startup.
         /// </summary>
         private void MainForm_Load(object sender, EventArgs e)
@@ -436,7 +436,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 LogHelper.Info("开始异步执行！");
                 bgWorker.RunWorkerAsync();
             }
-            IsLoaded = false;
+            IsLoading = false;
         }
         #region 数据库操作
         /// <summary>
@@ -660,11 +660,11 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         }
         #region 导出与PDF输出
         /// <summary>
-        /// mean 0 produces DXF and 1 produces PDF; it is passed unchanged as the converter's second
-        /// argument. Checks run in order: output folder, list, fonts, frame, ISO template, drawing
-        /// prefix. Each failure shows a message and returns before anything is generated.
+        /// exportMode 0 produces DXF and 1 produces PDF; it is passed unchanged as the converter's
+        /// second argument. Checks run in order: output folder, list, fonts, frame, ISO template,
+        /// drawing prefix. Each failure shows a message and returns before anything is generated.
         /// </summary>
-        private void Export(int mean = 0)
+        private void Export(int exportMode = 0)
         {
             try
             {
@@ -730,12 +730,12 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                         MessageBox.Show($"ISO标准文件不存在：{optionFile}，请手动选择本地文件！");
                         return;
                     }
-                    bool f = true;
+                    bool needPreDeal = true;
                     // Preprocessing is skipped only when nothing relevant changed since the last
                     // run and that run produced an output folder.
                     if(!checkListIsChange.JudgeIsChanged(listView1.Items,optionFile,drawNum,startNum)&&!string.IsNullOrEmpty(IsoDxfFilePath)) 
                     {
-                        f = false;
+                        needPreDeal = false;
                     }
                     else
                     {
@@ -746,7 +746,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                     // second conversion cannot start on the same folder.
                     btopiso.Enabled = false;
                     btpdf.Enabled = false;
-                    if(f)
+                    if(needPreDeal)
                     {
                         // 执行预处理
                         this.ExecutePreDeal(optionFile, drawNum, startNum);
@@ -777,10 +777,10 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                         string exePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Executeexe\\ExportISOEXE.exe");
                         var startInfo = new ProcessStartInfo();
                         startInfo.FileName = exePath;
-                        // Example: a JSON at D:\ISO_Plot\LHP(...)\P1.json with mean 1 gives the
-                        // arguments "D:\ISO_Plot\LHP(...)\P1.json" 1. The quotes keep paths with
-                        // spaces intact.
-                        startInfo.Arguments = string.Format("\"{0}\" {1}", jsonFileName, mean);
+                        // Example: a JSON at D:\ISO_Plot\LHP(...)\P1.json with exportMode 1 gives
+                        // the arguments "D:\ISO_Plot\LHP(...)\P1.json" 1. The quotes keep paths
+                        // with spaces intact.
+                        startInfo.Arguments = string.Format("\"{0}\" {1}", jsonFileName, exportMode);
                         startInfo.UseShellExecute = false;
                         startInfo.CreateNoWindow = true;
                         // 启动进程并等待完成
@@ -1290,12 +1290,12 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                     {
                         if (ctrl is ComboBox cb)
                         {
-                            var f = this.comboToFrameMap[cb];
+                            var frame = this.comboToFrameMap[cb];
                             // Panel.Tag always holds a bool: true when created or shown again by
                             // allShowButton, false after its hide button.
-                            f.m_GroupIsVisi = (bool)panel.Tag;
-                            f.SelectedItem = cb.Text;
-                            f.AutoAddIfNotExist(true, true);
+                            frame.m_GroupIsVisi = (bool)panel.Tag;
+                            frame.SelectedItem = cb.Text;
+                            frame.AutoAddIfNotExist(true, true);
                         }
                     }
                 }
@@ -1361,8 +1361,8 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                         return;
                     }
                     var optionFile = dic_IsoFileNameToPaths[isotemp_cb.SelectedItem.ToString()];
-                    bool f = checkListIsChange.JudgeIsChanged(listView1.Items, optionFile, drawNum, startNum);
-                    if (!f) return;
+                    bool isChanged = checkListIsChange.JudgeIsChanged(listView1.Items, optionFile, drawNum, startNum);
+                    if (!isChanged) return;
                     ExecutePreDeal(optionFile, drawNum, startNum);
                 }
                 else
@@ -1520,7 +1520,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         {
             // Ignored while Init runs. Both radio buttons share this handler, so one switch runs
             // SetAutoAttri twice; the second call takes the same-path restore branch.
-            if (IsLoaded==false)
+            if (IsLoading==false)
             {
               
                 groupBox1.Visible = false;
@@ -1547,7 +1547,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                     string framedxfpath = dic_TempFrameFileNameToPaths[framedxf_cbtext];
                     if (!File.Exists(framedxfpath))
                     {
-                        if (!IsLoaded)
+                        if (!IsLoading)
                         {
                             MessageBox.Show("图框文件【" + framedxfpath + "】不存在，请重新选择！");
                         }
@@ -1587,7 +1587,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 }
                 else
                 {
-                    if (!IsLoaded)
+                    if (!IsLoading)
                     {
                         MessageBox.Show("请先选择图框文件！");
                     }
@@ -1603,34 +1603,34 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         //自动分析属性
         private void SetAutoAttri(string framedxf_cbtext, Dictionary<string, string> dic_TempFrameFileNameToPaths)
         {
-            // Every early exit shows a message only after Load, i.e. when IsLoaded is false.
+            // Every early exit shows a message only after Load, i.e. when IsLoading is false.
             try
             {
                 if (dic_TempFrameFileNameToPaths == null)
                 {
                     LogHelper.Info("传入的图框字典为 null。");
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("请先选择图框文件！");
                     return;
                 }
 
                 if (string.IsNullOrEmpty(framedxf_cbtext))
                 {
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("请先选择图框文件！");
                     return;
                 }
 
                 if (!dic_TempFrameFileNameToPaths.TryGetValue(framedxf_cbtext, out var framedxfpath) || string.IsNullOrEmpty(framedxfpath))
                 {
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("未能找到图框文件【" + framedxf_cbtext + "】对应的路径，请重新选择！");
                     return;
                 }
 
                 if (!System.IO.File.Exists(framedxfpath))
                 {
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("图框文件【" + framedxfpath + "】不存在，请重新选择！");
                     return;
                 }
@@ -1642,7 +1642,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                     try
                     {
                         // 如果动态字典为空（可能项目 JSON 没有数据），则提示（除非首次加载时有意静默）
-                        if (this.comboToFrameMap.Count == 0 && !IsLoaded)
+                        if (this.comboToFrameMap.Count == 0 && !IsLoading)
                         {
                             MessageBox.Show("未找到图框属性，请检查当前图框是否有属性存在！");
                         }
@@ -1729,7 +1729,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 catch (Exception ex)
                 {
                     LogHelper.Error("ReadFrameAttri 构造失败，文件：" + framedxfpath, ex);
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("读取图框文件失败：" + ex.Message);
                     return;
                 }
@@ -1751,7 +1751,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 catch (Exception ex)
                 {
                     LogHelper.Error("ReadFrameAttri.Read() 报错：" + framedxfpath, ex);
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("读取图框属性失败：" + ex.Message);
                     return;
                 }
@@ -1782,14 +1782,14 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 }
                 else
                 {
-                    if (!IsLoaded)
+                    if (!IsLoading)
                         MessageBox.Show("未找到图框属性，请检查当前图框是否有属性存在！");
                 }
             }
             catch (Exception ex)
             {
                 LogHelper.Error("自动识别属性设置报错：", ex);
-                if (!IsLoaded)
+                if (!IsLoading)
                     MessageBox.Show("自动识别属性设置报错：" + ex.Message);
             }
         }
@@ -2354,13 +2354,13 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         private void subitem_bt_Click(object sender, EventArgs e)
         {
             this.Hide();
-            ProjectSubItemDefinition dialog = new ProjectSubItemDefinition(ProjectName,Datagridjson);
+            ProjectSubItemDefinition dialog = new ProjectSubItemDefinition(ProjectName,SubItemData);
             dialog.Owner = this;
             dialog.StartPosition = FormStartPosition.CenterScreen;
             dialog.ShowDialog();
-            if(dialog.IsConfimeClose)
+            if(dialog.IsConfirmClose)
             {
-                Datagridjson = dialog.Data;
+                SubItemData = dialog.Data;
                 this.InitUnionZWZX();
                 this.SetUnionZWZX();
             }
@@ -2378,9 +2378,9 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         private void InitUnionZWZX()
         {
             string selecttext = this.cbzwzx.Text;
-            if (Datagridjson != null && Datagridjson.Rows != null && Datagridjson.Rows.Count > 0)
+            if (SubItemData != null && SubItemData.Rows != null && SubItemData.Rows.Count > 0)
             {
-                var subItems = Datagridjson.Rows.Select(x => x.ChineseName).ToList();
+                var subItems = SubItemData.Rows.Select(x => x.ChineseName).ToList();
                 if (subItems != null && subItems.Count > 0)
                 {
                     cbzwzx.DataSource= new BindingList<string>(subItems);
@@ -2413,9 +2413,9 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         /// </summary>
         private void SetUnionZWZX()
         {
-            if (Datagridjson != null && Datagridjson.Rows != null && Datagridjson.Rows.Count > 0)
+            if (SubItemData != null && SubItemData.Rows != null && SubItemData.Rows.Count > 0)
             {
-                var item = Datagridjson.Rows.Where(x => x.ChineseName == this.cbzwzx.Text).FirstOrDefault();
+                var item = SubItemData.Rows.Where(x => x.ChineseName == this.cbzwzx.Text).FirstOrDefault();
                 if (item !=null )
                 {
                     tbywzx.Text = item.EnglishName;

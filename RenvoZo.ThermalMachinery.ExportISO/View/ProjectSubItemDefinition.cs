@@ -10,7 +10,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
 {
     /// <summary>
     /// 项目子项定义：每行一个子项（中文名、英文名、图号前缀）。确定时保存到"&lt;项目&gt;_SubItems.json"并以
-    /// IsConfimeClose 为 true 关闭；取消不做任何修改。
+    /// IsConfirmClose 为 true 关闭；取消不做任何修改。
     /// </summary>
     public class ProjectSubItemDefinition : Form
     {
@@ -35,7 +35,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         /// <summary>
         /// 是否通过确定关闭
         /// </summary>
-        public bool IsConfimeClose { get; private set; }
+        public bool IsConfirmClose { get; private set; }
 
         private void btok_Click(object sender, EventArgs e)
         {
@@ -61,7 +61,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             }
             LogHelper.Info("保存子项完成：" + projectName + "_SubItems.json");
             this.Data = data;
-            this.IsConfimeClose = true;
+            this.IsConfirmClose = true;
             this.Close();
         }
 

@@ -132,7 +132,7 @@ namespace ExportISOEXE
         public ExportISOEXE.Utilities.ParseISODxf m_ParseISODxf { get; set; }
 
         // 存储图框吃完安全距离的矩形
-        public BoundboxUV FrameStempRangeBox = new BoundboxUV();
+        public BoundboxUV FrameEmptyRangeBox = new BoundboxUV();
         DrawingBounds frameDrawingBounds { get; set; }
 
         private Dictionary<string, DrawAddInfo> dic_FileNameToDrawAddInfo = new Dictionary<string, DrawAddInfo>();
@@ -165,8 +165,8 @@ namespace ExportISOEXE
                 }
                 BlockOperate operate = new BlockOperate(frameDoc);
 
-                BoundboxUV BoundboxUV = operate.GetFrameRange();
-                LogHelper.Info("获取图框范围完成，min：" + BoundboxUV.min.ToString() + "，max：" + BoundboxUV.max.ToString());
+                BoundboxUV boundboxUV = operate.GetFrameRange();
+                LogHelper.Info("获取图框范围完成，min：" + boundboxUV.min.ToString() + "，max：" + boundboxUV.max.ToString());
 
                 // A column count that is blank, not a number, zero or negative falls back to 5
                 // columns.
@@ -175,12 +175,6 @@ namespace ExportISOEXE
                 {
                     colCount = 5;
                 }
-                int.TryParse(m_FormVM.M_FrameAttris.TB_StartingSerialNo, out int startingSerialNo);
-                if (startingSerialNo <= 0)
-                {
-                    startingSerialNo = 1;
-                }
-                var count = Lst_LoadIsoPaths.Count.ToString();
                 FrameAttris frameAttris = m_FormVM.M_FrameAttris;
                 var comboxFrames = new List<FrameComboboxData>();
                 if (m_FormVM.M_DicFrameComboboxDatas.ContainsKey(framePath))
@@ -190,15 +184,15 @@ namespace ExportISOEXE
                 // Title-block data per drawing is keyed by the full ISO file name including its
                 // extension.
                 dic_FileNameToDrawAddInfo = m_FormVM.dic_FileNameToDrawAddInfo;
-                this.frameDrawingBounds = new DrawingBounds(BoundboxUV);
-                // Fills the FrameStempRangeBox field with the free drawing area inside the frame.
+                this.frameDrawingBounds = new DrawingBounds(boundboxUV);
+                // Fills the FrameEmptyRangeBox field with the free drawing area inside the frame.
                 // The adaptive scaling below depends on this box, so it must run before the loop.
-                operate.GetMaxEmptyRectOptimizer(ref FrameStempRangeBox);
-                LogHelper.Info("获取图框空白区域完成，min：" + FrameStempRangeBox.min.ToString() + "，max：" + FrameStempRangeBox.max.ToString());
+                operate.GetMaxEmptyRectOptimizer(ref FrameEmptyRangeBox);
+                LogHelper.Info("获取图框空白区域完成，min：" + FrameEmptyRangeBox.min.ToString() + "，max：" + FrameEmptyRangeBox.max.ToString());
 
                 //4.根据图框的大小，确定图框明细表块TX_TK_AB
                 string frameBlockName = "TX_TK_" + DrawingBounds.GetDrawSizeTypeName(this.frameDrawingBounds.DrawingST);
-                Block frameBlock = operate.CopyBlock(frameBlockName, BoundboxUV, false);
+                Block frameBlock = operate.CopyBlock(frameBlockName, boundboxUV, false);
                 LogHelper.Info("复制块完成：" + frameBlockName);
 
                 // 创建进度窗口
@@ -333,7 +327,7 @@ namespace ExportISOEXE
                                 var secondBasePoint = Vector3.Zero;
                                 if (m_FormVM.M_IsAdaptive)
                                 {
-                                    zoomScaleT = operate.GetLeftZoomScale(BoundboxUV, m_ParseISODxf, FrameStempRangeBox, ref secondBasePoint);
+                                    zoomScaleT = operate.GetLeftZoomScale(boundboxUV, m_ParseISODxf, FrameEmptyRangeBox, ref secondBasePoint);
 
                                 }
                                 // In adaptive mode, GetLeftZoomScale replaces the scale and also
@@ -359,7 +353,6 @@ namespace ExportISOEXE
                                 // The right part gets no adaptive shift, only the parser scale and
                                 // the move to basePoint.
                                 Matrix3 scaleMatrix = Matrix3.Scale(zoomScale, zoomScale, zoomScale);
-                                Vector3 offset = basePoint - scaleMatrix * basePoint;
                                 foreach (var dxfEntity in right)
                                 {
                                     dxfEntity.TransformBy(scaleMatrix, basePoint); // 应用相同的变换
@@ -414,19 +407,6 @@ namespace ExportISOEXE
             bool fileExists = File.Exists(framePath);
             if (!string.IsNullOrEmpty(framePath) && fileExists)
             {
-                int.TryParse(m_FormVM.M_DrawColCount, out int colCount);
-                if (colCount <= 0)
-                {
-                    colCount = 5;
-                }
-                int.TryParse(m_FormVM.M_FrameAttris.TB_StartingSerialNo, out int startingSerialNo);
-                if (startingSerialNo <= 0)
-                {
-                    startingSerialNo = 1;
-                }
-                var count = Lst_LoadIsoPaths.Count.ToString();
-
-
                 // The SingleFile folder and everything in it are deleted on every run, so only
                 // this run's output is left.
                 string singleDir = Path.Combine(m_FormVM.M_IsoDxfFilePath, "SingleFile");
@@ -479,8 +459,8 @@ namespace ExportISOEXE
                             boundboxUV = blockOperate.GetFrameRange();
                             LogHelper.Info("获取图框范围完成，min：" + boundboxUV.min.ToString() + "，max：" + boundboxUV.max.ToString());
                             this.frameDrawingBounds = new DrawingBounds(boundboxUV);
-                            blockOperate.GetMaxEmptyRectOptimizer(ref FrameStempRangeBox);
-                            LogHelper.Info("获取图框空白区域完成，min：" + FrameStempRangeBox.min.ToString() + "，max：" + FrameStempRangeBox.max.ToString());
+                            blockOperate.GetMaxEmptyRectOptimizer(ref FrameEmptyRangeBox);
+                            LogHelper.Info("获取图框空白区域完成，min：" + FrameEmptyRangeBox.min.ToString() + "，max：" + FrameEmptyRangeBox.max.ToString());
                         }
 
                         string frameBlockName = "TX_TK_" + DrawingBounds.GetDrawSizeTypeName(this.frameDrawingBounds.DrawingST);
@@ -507,7 +487,7 @@ namespace ExportISOEXE
                         }
                         // In single-file mode every sheet sits at the origin, so the frame's
                         // lower-left corner ends up at (0,0).
-                        Vector3 basePoint = new Vector3(0, 0, 0);
+                        Vector3 basePoint = Vector3.Zero;
                         var newFrameBlock = (Block)frameBlock.Clone(frameBlockName);
 
                         if (newFrameBlock != null)
@@ -588,7 +568,7 @@ namespace ExportISOEXE
                                 Vector3 secondBasePoint = Vector3.Zero;
                                 if (m_FormVM.M_IsAdaptive)
                                 {
-                                    zoomScaleT = blockOperate.GetLeftZoomScale(boundboxUV, m_ParseISODxf, FrameStempRangeBox, ref secondBasePoint);
+                                    zoomScaleT = blockOperate.GetLeftZoomScale(boundboxUV, m_ParseISODxf, FrameEmptyRangeBox, ref secondBasePoint);
 
                                 }
                                 Matrix3 scaleMatrix = Matrix3.Scale(zoomScaleT, zoomScaleT, zoomScaleT);
@@ -604,7 +584,6 @@ namespace ExportISOEXE
                             if (right != null && right.Count > 0)
                             {
                                 Matrix3 scaleMatrix = Matrix3.Scale(zoomScale, zoomScale, zoomScale);
-                                Vector3 offset = basePoint - scaleMatrix * basePoint;
                                 foreach (var dxfEntity in right)
                                 {
                                     dxfEntity.TransformBy(scaleMatrix, basePoint); // 应用相同的变换
@@ -614,7 +593,7 @@ namespace ExportISOEXE
                         }
                         // The output file keeps the ISO file name. Names are unique within this
                         // folder because it was just recreated.
-                        string saveFilePath = Path.Combine(singleDir, (isoFileName));
+                        string saveFilePath = Path.Combine(singleDir, isoFileName);
 
                         frameDoc.Save(saveFilePath);
                         LogHelper.Info("文件保存完成，保存路径：" + saveFilePath);
@@ -639,19 +618,19 @@ namespace ExportISOEXE
                         {
                             // 忽略预解析错误，后续调用会在必要时继续解析
                         }
-                        string dwgpath = "";
+                        string pdfPath = "";
                         for (int i = 0; i < savePaths.Count; i++)
                         {
                             // Every file is plotted with the shared frameDrawingBounds, since all
                             // sheets come from one template.
-                            dwgpath = autoCadPlotHelper.ExportPDF(savePaths[i].Item1, this.frameDrawingBounds, savePaths[i].Item3, savePaths[i].Item4);
+                            pdfPath = autoCadPlotHelper.ExportPDF(savePaths[i].Item1, this.frameDrawingBounds, savePaths[i].Item3, savePaths[i].Item4);
                             // Only PDFs that were really written are merged, so a failed plot only
                             // leaves that sheet out.
-                            if (File.Exists(dwgpath))
+                            if (File.Exists(pdfPath))
                             {
-                                exportPdfpaths.Add(dwgpath);
+                                exportPdfpaths.Add(pdfPath);
                             }
-                            progressWindow.UpdateProgress(i + 1, savePaths.Count, (Path.GetFileName(dwgpath)));
+                            progressWindow.UpdateProgress(i + 1, savePaths.Count, Path.GetFileName(pdfPath));
                         }
                     }
                     // exportPdfpaths is filled only when isExportPdf is true, so without PDF

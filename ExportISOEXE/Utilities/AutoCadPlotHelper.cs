@@ -58,11 +58,11 @@ namespace ExportISOEXE.Utilities
 					var paperSizeType = DrawingBounds.GetPDFDrawSizeTypeName(frameDrawingBounds.DrawingST);
 					if (!String.IsNullOrEmpty(paperSizeType))
 					{
-						var lbp = framerangeBox.max - framerangeBox.min;
+						var frameSize = framerangeBox.max - framerangeBox.min;
 						var minPoint = $"{basePoint.X},{basePoint.Y}";
 						// The top-right corner is the frame's width and height minus the base
 						// point, e.g. a 594×420 frame with base (10,5) gives "584,415".
-						var maxPoint = $"{lbp.X - basePoint.X},{lbp.Y - basePoint.Y}";
+						var maxPoint = $"{frameSize.X - basePoint.X},{frameSize.Y - basePoint.Y}";
 						LogHelper.Info($"PlotDxfToPdf所需参数：paperSize：{paperSizeType}，dxfFilePath：{dxfPath}，bottomLeft：{minPoint}，topRight：{maxPoint}！");
 						return PlotDxfToPdf(
 						paperSizeType,

@@ -260,13 +260,13 @@ namespace ExportISOEXE.Utilities
                     if (ent is Hatch hatch)
                     {
 
-                        foreach (var barry in hatch.BoundaryPaths)
+                        foreach (var boundaryPath in hatch.BoundaryPaths)
                         {
-                            foreach (var edge in barry.Edges)
+                            foreach (var edge in boundaryPath.Edges)
                             {
-                                if (edge is HatchBoundaryPath.Polyline eg)
+                                if (edge is HatchBoundaryPath.Polyline polylineEdge)
                                 {
-                                    eg.IsClosed = true;
+                                    polylineEdge.IsClosed = true;
                                 }
                             }
                         }
@@ -570,13 +570,13 @@ namespace ExportISOEXE.Utilities
 
 
         // 计算缩放比例
-        public double GetLeftZoomScale(BoundboxUV framerangeBox, ParseISODxf m_ParseISODxf, BoundboxUV FrameStempRange, ref Vector3 scaleBasept)
+        public double GetLeftZoomScale(BoundboxUV framerangeBox, ParseISODxf m_ParseISODxf, BoundboxUV FrameEmptyRange, ref Vector3 scaleBasept)
         {
             //调整缩放比例以模板框适应图框框
             double zoomScale = m_ParseISODxf.zoomScale;
             // Both corners must be NaN to return the parsed scale unchanged; a box with only one
             // NaN corner goes on and yields NaN.
-            if (Vector2.IsNaN(FrameStempRange.min) && Vector2.IsNaN(FrameStempRange.max))
+            if (Vector2.IsNaN(FrameEmptyRange.min) && Vector2.IsNaN(FrameEmptyRange.max))
             {
                 return zoomScale;
             }
@@ -595,52 +595,52 @@ namespace ExportISOEXE.Utilities
             double w1 = 0, h1 = 0;
 
 
-            h1 = FrameStempRange.max.Y - FrameStempRange.min.Y;
+            h1 = FrameEmptyRange.max.Y - FrameEmptyRange.min.Y;
 
             //距离右侧完整料单和材料等级表
 
             if (!m_ParseISODxf.is_Left)
             {
                 //目标框的右边界超出右边界时，计算框体宽度
-                if (FrameStempRange.max.X > rightmarginUV)
+                if (FrameEmptyRange.max.X > rightmarginUV)
                 {
-                    FrameStempRange.max.X = rightmarginUV;
+                    FrameEmptyRange.max.X = rightmarginUV;
                 }
 
-                w1 = FrameStempRange.max.X - FrameStempRange.min.X;
+                w1 = FrameEmptyRange.max.X - FrameEmptyRange.min.X;
 
 
             }
             else
             {
                 //目标框的左边界超出左边界时，计算框体宽度
-                if (FrameStempRange.min.X < rightmarginUV)
+                if (FrameEmptyRange.min.X < rightmarginUV)
                 {
-                    FrameStempRange.min.X = rightmarginUV;
+                    FrameEmptyRange.min.X = rightmarginUV;
                 }
-                w1 = FrameStempRange.max.X - FrameStempRange.min.X;
+                w1 = FrameEmptyRange.max.X - FrameEmptyRange.min.X;
 
             }
 
 
             DrawingBounds drawingBounds = new DrawingBounds(m_ParseISODxf.isorangeBox);
-            double Astandarscale = DrawingBounds.GetZoomScale(drawingBounds.DrawingST, DrawingSizeType.A2);
+            double a2ZoomScale = DrawingBounds.GetZoomScale(drawingBounds.DrawingST, DrawingSizeType.A2);
 
 
             // w2 and h2 are the template's usable size once the A2-scaled right area and lower
             // area are taken off.
-            double w2 = m_ParseISODxf.isorangeBox.max.X - m_ParseISODxf.isorangeBox.min.X - Astandarscale * ConstVar.IsoRightWidth;
-            double h2 = m_ParseISODxf.isorangeBox.max.Y - m_ParseISODxf.isorangeBox.min.Y - Astandarscale * ConstVar.IsoLowerHeight;
+            double w2 = m_ParseISODxf.isorangeBox.max.X - m_ParseISODxf.isorangeBox.min.X - a2ZoomScale * ConstVar.IsoRightWidth;
+            double h2 = m_ParseISODxf.isorangeBox.max.Y - m_ParseISODxf.isorangeBox.min.Y - a2ZoomScale * ConstVar.IsoLowerHeight;
 
             Vector3 p1;
             Vector3 p2 = Vector3.Zero;
 
-            double w3 = (FrameStempRange.max.X - framerangeBox.min.X) / m_ParseISODxf.zoomScale;
+            double w3 = (FrameEmptyRange.max.X - framerangeBox.min.X) / m_ParseISODxf.zoomScale;
 
             if (!m_ParseISODxf.is_Left)//默认为不反向
             {
-                p1 = new Vector3(m_ParseISODxf.isorangeBox.min.X + (w2) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
-                p2 = new Vector3(m_ParseISODxf.isorangeBox.min.X + w3 / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
+                p1 = new Vector3(m_ParseISODxf.isorangeBox.min.X + (w2) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + a2ZoomScale * ConstVar.IsoLowerHeight, 0);
+                p2 = new Vector3(m_ParseISODxf.isorangeBox.min.X + w3 / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + a2ZoomScale * ConstVar.IsoLowerHeight, 0);
             }
             else
             {
@@ -649,8 +649,8 @@ namespace ExportISOEXE.Utilities
                 // the usable width.
                 double w4 = (m_ParseISODxf.isorangeBox.max.X - m_ParseISODxf.isorangeBox.min.X) / 6;
                 w2 = w2 - w4;
-                p1 = new Vector3(m_ParseISODxf.isorangeBox.min.X + Astandarscale * ConstVar.IsoRightWidth + (w2) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
-                p2 = new Vector3(m_ParseISODxf.isorangeBox.min.X + Astandarscale * ConstVar.IsoRightWidth + (w3 - Astandarscale * ConstVar.IsoRightWidth) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + Astandarscale * ConstVar.IsoLowerHeight, 0);
+                p1 = new Vector3(m_ParseISODxf.isorangeBox.min.X + a2ZoomScale * ConstVar.IsoRightWidth + (w2) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + a2ZoomScale * ConstVar.IsoLowerHeight, 0);
+                p2 = new Vector3(m_ParseISODxf.isorangeBox.min.X + a2ZoomScale * ConstVar.IsoRightWidth + (w3 - a2ZoomScale * ConstVar.IsoRightWidth) / 2.0, m_ParseISODxf.isorangeBox.min.Y + (h2) / 2.0 + a2ZoomScale * ConstVar.IsoLowerHeight, 0);
 
             }
             //需要适应的缩放比

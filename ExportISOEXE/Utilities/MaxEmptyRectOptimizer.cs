@@ -33,7 +33,7 @@ namespace ExportISOEXE.Utilities
             // 预估搜索边界以优化X坐标处理
             double xSearchMin = allLines.Min(l => Math.Min(l.StartPoint.X, l.EndPoint.X));
             double xSearchMax = allLines.Max(l => Math.Max(l.StartPoint.X, l.EndPoint.X));
-            double ymin00 = allLines.Min(l => Math.Min(l.StartPoint.Y, l.EndPoint.Y));
+            double ySearchMin = allLines.Min(l => Math.Min(l.StartPoint.Y, l.EndPoint.Y));
             double yMax = allLines.Max(l => Math.Max(l.StartPoint.Y, l.EndPoint.Y));
 
 
@@ -62,9 +62,9 @@ namespace ExportISOEXE.Utilities
             double maxArea = -1;
             double best_xMin = 0, best_xMax = 0, best_yMin = 0, best_yMax = 0;
 
-            // Full height of the extents; a column whose width times this cannot beat the best
+            // Full area of the extents; a column whose width times this cannot beat the best
             // area is skipped.
-            double y00 = yMax - ymin00;
+            double ySearchHeight = yMax - ySearchMin;
             // 粗略检测面积
             for (int i = 0; i < xStarts.Length; i++)
             {
@@ -76,51 +76,50 @@ namespace ExportISOEXE.Utilities
                 {
                     double xEnd = xStarts[j];
                     double xSize = xEnd - xStart;
-                    if (xSize * y00 <= maxArea) continue;
+                    if (xSize * ySearchHeight <= maxArea) continue;
 
                     // 过滤出真正在矩形内的线（避免重复过滤）
-                    var filteredLines1 = new List<(double MinY, double MaxY)>();
+                    var filteredLines = new List<(double MinY, double MaxY)>();
                     for (int k = 0; k < linesToConsider.Length; k++)
                     {
                         var l = linesToConsider[k];
                         if (l.MinX < xEnd)
                         {
-                            filteredLines1.Add((l.MinY, l.MaxY));
+                            filteredLines.Add((l.MinY, l.MaxY));
                         }
                     }
 
                     // 快速计算空白高度
-                    double maxHeight = 0;
-                    double yMin = ymin00;
+                    double yMin = ySearchMin;
                     // Gaps between merged Y intervals, scanned bottom to top, are the empty
                     // heights in this column.
-                    foreach (var blank in FastMergeIntervals(filteredLines1))
+                    foreach (var interval in FastMergeIntervals(filteredLines))
                     {
-                        if (blank.Item1 > yMin)
+                        if (interval.Item1 > yMin)
                         {
-                            double height = xSize * (blank.Item1 - yMin);
-                            if (height > maxArea)
+                            double area = xSize * (interval.Item1 - yMin);
+                            if (area > maxArea)
                             {
-                                maxArea = height;
+                                maxArea = area;
                                 best_xMin = xStart;
                                 best_xMax = xEnd;
                                 best_yMin = yMin;
-                                best_yMax = blank.Item1;
+                                best_yMax = interval.Item1;
                             }
                         }
                         // Raises the running floor only past the top of an interval, so contained
                         // intervals do not lower it.
-                        if (blank.Item2 > yMin)
-                            yMin = blank.Item2;
+                        if (interval.Item2 > yMin)
+                            yMin = interval.Item2;
                     }
                     // Covers the gap between the topmost occupied interval and the top of the
                     // extents.
                     if (yMin < yMax)
                     {
-                        double height = xSize * (yMax - yMin);
-                        if (height > maxArea)
+                        double area = xSize * (yMax - yMin);
+                        if (area > maxArea)
                         {
-                            maxArea = height;
+                            maxArea = area;
                             best_xMin = xStart;
                             best_xMax = xEnd;
                             best_yMin = yMin;

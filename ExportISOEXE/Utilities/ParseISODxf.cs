@@ -864,8 +864,8 @@ namespace ExportISOEXE.Utilities
                     string getNumber = connText.Split(' ').LastOrDefault();
                     if (!string.IsNullOrEmpty(getNumber))
                     {
-                        Int16 connnum = Convert.ToInt16(getNumber);
-                        if (connnum > 0)
+                        Int16 connectNum = Convert.ToInt16(getNumber);
+                        if (connectNum > 0)
                         {
                             //一一对应
                             //获取当前出图的图纸名字
@@ -890,10 +890,10 @@ namespace ExportISOEXE.Utilities
                                             {
                                                 // Lst_LoadIsoPaths is assumed to list consecutive
                                                 // sheets in order. For example, with the current
-                                                // sheet 3 at index 5 and a link to sheet 1, cha is 2
+                                                // sheet 3 at index 5 and a link to sheet 1, sheetOffset is 2
                                                 // and index 3 is used.
-                                                int cha = (currentdwgnum - connnum);
-                                                return GetDrawAddInfo(attriindex - cha);
+                                                int sheetOffset = (currentdwgnum - connectNum);
+                                                return GetDrawAddInfo(attriindex - sheetOffset);
                                             }
                                         }
 
@@ -1069,7 +1069,7 @@ namespace ExportISOEXE.Utilities
             List<Polyline2DVertex> vers = new List<Polyline2DVertex>();
             // This becomes true once the first VERTEX is seen. Polyline header codes (linetype,
             // layer, widths) are read only before that point.
-            bool isSeqent = false;
+            bool inVertexSequence = false;
             // An LWPOLYLINE has no VERTEX records: its vertices are 10/20 pairs of its own, and
             // it ends at the next "0".
             bool isLw = lines[i].Trim() == "LWPOLYLINE";
@@ -1087,7 +1087,7 @@ namespace ExportISOEXE.Utilities
 
                 if (lines[i].Trim() == "VERTEX")
                 {
-                    isSeqent = true;
+                    inVertexSequence = true;
                     double x = 0;
                     double y = 0;
                     double bulge = 0;
@@ -1118,7 +1118,7 @@ namespace ExportISOEXE.Utilities
                     vertex.EndWidth = width2;
                     vers.Add(vertex);
                 }
-                else if (!isSeqent)
+                else if (!inVertexSequence)
                 {
                     // Unlike the other loops, this one reads its code from the current line,
                     // because i has already been advanced onto a code line. Each pass reads one

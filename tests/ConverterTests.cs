@@ -219,7 +219,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CopyBlock1EmptiesModelSpaceIntoTheNewBlockAndKeepsEveryInsertAndItsBlock()
+        public void CopyBlockRecursiveEmptiesModelSpaceIntoTheNewBlockAndKeepsEveryInsertAndItsBlock()
         {
             DxfDocument doc = new DxfDocument();
             netDxf.Blocks.Block valve = new netDxf.Blocks.Block("VALVE");
@@ -230,7 +230,7 @@ namespace Tests
             operate.ModelSpace.Entities.Add(new Insert(valve) { Position = new Vector3(20, 10, 0) });
             operate.ModelSpace.Entities.Add(new Line(new Vector3(0, 0, 0), new Vector3(0, 5, 0)));
 
-            var all = operate.CopyBlock1("ALL", true);
+            var all = operate.CopyBlockRecursive("ALL", true);
             Assert.Empty(operate.ModelSpace.Entities);
             Assert.Equal(new[] { 10.0, 20.0 }, all.Entities.OfType<Insert>().Select(i => i.Position.X));
             Assert.Single(all.Entities.OfType<Line>());

@@ -137,7 +137,7 @@ namespace ExportISOEXE.Utilities
         /// Variant of CopyBlock that empties model space into a new block recursively, rebuilding
         /// each nested block under its own name.
         /// </summary>
-        public Block CopyBlock1(string newBlockName, bool addToDocument = false)
+        public Block CopyBlockRecursive(string newBlockName, bool addToDocument = false)
         {
             Block newBlock = new Block(newBlockName);
             // Shared across the recursion so each block name is rebuilt once, which also stops

@@ -24,10 +24,10 @@ namespace RenvaZa.Email
         /// </summary>
         public SendEmailClass(string emailUserName, string emailSQ_Code)
         {
-            this.dic_EmailTypeToEodes = new Dictionary<EmailType, DefaultEmail>();
-            this.dic_EmailTypeToEodes.Add(EmailType.qq, new DefaultEmail(emailUserName, emailSQ_Code));
+            this.dic_EmailTypeToCodes = new Dictionary<EmailType, DefaultEmail>();
+            this.dic_EmailTypeToCodes.Add(EmailType.qq, new DefaultEmail(emailUserName, emailSQ_Code));
         }
-        Dictionary<EmailType, DefaultEmail> dic_EmailTypeToEodes = new Dictionary<EmailType, DefaultEmail>();
+        Dictionary<EmailType, DefaultEmail> dic_EmailTypeToCodes = new Dictionary<EmailType, DefaultEmail>();
 
         /// <summary>
         /// 检查文件大小

@@ -114,7 +114,7 @@ namespace ExportISOEXE.Utilities
         /// <param name="lines"></param>
         /// <param name="fdBounds">图框的绘图区域范围</param>
         /// <returns></returns>
-        public List<EntityObject> ParsePdmsDxfManually(string[] lines, DxfDocument doc, DrawingBounds fdBounds, int attriindex)
+        public List<EntityObject> ParsePdmsDxfManually(string[] lines, DxfDocument doc, DrawingBounds fdBounds, int drawingIndex)
         {
             // The whole DXF is kept so that the Parse* helpers can advance the shared index past
             // each entity's group-code/value pairs.
@@ -142,14 +142,14 @@ namespace ExportISOEXE.Utilities
 
             // Set once both limits are read and the scales are computed. After that, header
             // variables are no longer checked, but entity parsing carries on for every line.
-            bool jump = false;
+            bool limitsFound = false;
 
             // In DXF the header section comes before TABLES. The scale is therefore known before
             // ParseTextStyle scales linetype segments by zoomScale.
             for (int i = 0; i < lines.Length; i++)
             {
                 string item = lines[i].Trim();
-                if (!jump)
+                if (!limitsFound)
                 {
                     //获取到范围之后进行处理
                     if (item == "$LIMMIN")
@@ -178,7 +178,7 @@ namespace ExportISOEXE.Utilities
                             // JudgeMaterialTableIsInside relative to an A2 sheet.
                             a2_zoomScale = DrawingBounds.GetZoomScale(isoDrawingBounds.DrawingST, DrawingSizeType.A2);
                             LogHelper.Info(string.Format("获取到ISO与A2尺寸的缩放比例：{0}", a2_zoomScale));
-                            jump = true;
+                            limitsFound = true;
                         }
                     }
 
@@ -212,7 +212,7 @@ namespace ExportISOEXE.Utilities
                         // TEXT entities are not added directly. DealMaterialDetailText decides
                         // whether to add, merge, hold back or rewrite them, and it depends on the
                         // order in which the texts appear in the file.
-                        DealMaterialDetailText(entities, text, attriindex);
+                        DealMaterialDetailText(entities, text, drawingIndex);
                     }
                     else if (nextKey == "MTEXT")
                     {
@@ -654,7 +654,7 @@ namespace ExportISOEXE.Utilities
         /// </summary>
         /// <param name="entities"></param>
         /// <param name="text"></param>
-        private void DealMaterialDetailText(List<EntityObject> entities, Text text, int attriindex)
+        private void DealMaterialDetailText(List<EntityObject> entities, Text text, int drawingIndex)
         {
             if(text != null)
             {
@@ -809,7 +809,7 @@ namespace ExportISOEXE.Utilities
                             //匹配到这个文字则处理
                             if (text.Value.ToUpper().Contains(ConstVar.ConnectDrawingStr))
                             {
-                                DrawAddInfo conndrawaddinfo = GetConnectInDrawAddInfo(text.Value, attriindex);
+                                DrawAddInfo conndrawaddinfo = GetConnectInDrawAddInfo(text.Value, drawingIndex);
                                 if (conndrawaddinfo != null)
                                 {
                                     //把文本保存下来
@@ -854,7 +854,7 @@ namespace ExportISOEXE.Utilities
         /// 获取铁点在哪张图纸的DrawAddInfo
         /// </summary>
         /// <returns></returns>
-        private DrawAddInfo GetConnectInDrawAddInfo(string connText, int attriindex)
+        private DrawAddInfo GetConnectInDrawAddInfo(string connText, int drawingIndex)
         {
             try
             {
@@ -869,7 +869,7 @@ namespace ExportISOEXE.Utilities
                         {
                             //一一对应
                             //获取当前出图的图纸名字
-                            string currentdwgname = System.IO.Path.GetFileNameWithoutExtension(Lst_LoadIsoPaths[attriindex]);
+                            string currentdwgname = System.IO.Path.GetFileNameWithoutExtension(Lst_LoadIsoPaths[drawingIndex]);
 
                             //排查连续多少张图纸
                             if (!string.IsNullOrEmpty(currentdwgname))
@@ -893,7 +893,7 @@ namespace ExportISOEXE.Utilities
                                                 // sheet 3 at index 5 and a link to sheet 1, sheetOffset is 2
                                                 // and index 3 is used.
                                                 int sheetOffset = (currentdwgnum - connectNum);
-                                                return GetDrawAddInfo(attriindex - sheetOffset);
+                                                return GetDrawAddInfo(drawingIndex - sheetOffset);
                                             }
                                         }
 
@@ -916,12 +916,12 @@ namespace ExportISOEXE.Utilities
         /// <summary>
         /// 根据出图次数返回目标DrawAddInfo
         /// </summary>
-        /// <param name="attriindex"></param>
+        /// <param name="drawingIndex"></param>
         /// <returns></returns>
-        private DrawAddInfo GetDrawAddInfo(int attriindex)
+        private DrawAddInfo GetDrawAddInfo(int drawingIndex)
         {
             //返回到的Drawaddinfo
-            string destfilename = System.IO.Path.GetFileName(Lst_LoadIsoPaths[attriindex]);
+            string destfilename = System.IO.Path.GetFileName(Lst_LoadIsoPaths[drawingIndex]);
             if (!string.IsNullOrEmpty(destfilename))
             {
                 // DrawAddInfo is looked up by file name with its extension, unlike the

@@ -313,7 +313,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             if (frameAttris == null)
             {
                 // Seed values used when nothing was restored. The person lists are replaced by
-                // ReviewSetNameCombobox once the staff query finishes with matching users.
+                // ResetNameCombobox once the staff query finishes with matching users.
                 LogHelper.Info("frameAttris为null的时候进行默认值赋值！");
                 frameAttris = new FrameAttris();
                 frameAttris.CB_Major = new ComboboxFrame { DataSource = new BindingList<string> { "机务", "暖通", "给排水", "建筑", "结构", "电气", "仪控" } };
@@ -400,7 +400,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         #region 初始化图框下拉框
         /// <summary>
         /// Binds each designer combo to its ComboboxFrame's list object itself, not a copy. Later
-        /// changes to those lists, for example from ReviewSetNameCombobox, therefore show in the
+        /// changes to those lists, for example from ResetNameCombobox, therefore show in the
         /// combos. frameAttris must be set before this runs.
         /// </summary>
         private void InitGroupbox()
@@ -516,7 +516,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
                 // restored sign-off choices use the staff for that major.
                 if (this.frameAttris != null && this.frameAttris.CB_Major != null)
                 {
-                    ReviewSetNameCombobox(frameAttris.CB_Major.SelectedItem);
+                    ResetNameCombobox(frameAttris.CB_Major.SelectedItem);
                 }
       
             }
@@ -532,7 +532,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
             string m = cbzy.Text.Trim();
             if(!string.IsNullOrEmpty(m))
             {
-                ReviewSetNameCombobox(m);
+                ResetNameCombobox(m);
             }
         }
         /// <summary>
@@ -541,7 +541,7 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         /// leader, registered engineer, designer and drafter get every user of the major. Approver,
         /// reviewer and checker are narrowed by IsApprover, IsReviewer and IsProofreader.
         /// </summary>
-        private void ReviewSetNameCombobox(string major)
+        private void ResetNameCombobox(string major)
         {
             LogHelper.Info("重新设置名字相关的combobox！");
             var userNames = userList.Where(x => x.Major == major).ToList();
@@ -893,11 +893,11 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         {
             LogHelper.Info("开始移动DXF文件到输出目录！");
             // 移动临时dxf文件到输出文件夹
-            string tempBasePath = Path.GetTempPath();
+            string tempDir = Path.GetTempPath();
             // Only the file name part of _tempBasePath is used as the search prefix; the folder is
             // the temp path itself.
             string searchPattern = Path.GetFileName(_tempBasePath);
-            var dxfFiles = Directory.GetFiles(tempBasePath, searchPattern + "*.dxf");
+            var dxfFiles = Directory.GetFiles(tempDir, searchPattern + "*.dxf");
             // Sheets are ordered by their file name strings, and this order decides their sheet
             // numbers and drawing numbers.
             Array.Sort(dxfFiles); // 按数字后缀排序
@@ -1494,9 +1494,9 @@ namespace RenvoZo.ThermalMachinery.ExportISO.View
         private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
         {
             int current = tabControl1.SelectedIndex;
-            SetGroupbox1(current);
+            SwitchTab(current);
         }
-        private void SetGroupbox1(int current, bool isinit=false)
+        private void SwitchTab(int current, bool isinit=false)
         {
             if (current == 0)
             {

@@ -62,7 +62,7 @@ namespace ExportISOEXE.Utilities
             double maxArea = -1;
             double best_xMin = 0, best_xMax = 0, best_yMin = 0, best_yMax = 0;
 
-            // Full area of the extents; a column whose width times this cannot beat the best
+            // Full height of the extents; a column whose width times this cannot beat the best
             // area is skipped.
             double ySearchHeight = yMax - ySearchMin;
             // 粗略检测面积

@@ -890,8 +890,8 @@ namespace ExportISOEXE.Utilities
                                             {
                                                 // Lst_LoadIsoPaths is assumed to list consecutive
                                                 // sheets in order. For example, with the current
-                                                // sheet 3 at index 5 and a link to sheet 1, sheetOffset is 2
-                                                // and index 3 is used.
+                                                // sheet 3 at index 5 and a link to sheet 1,
+                                                // sheetOffset is 2 and index 3 is used.
                                                 int sheetOffset = (currentdwgnum - connectNum);
                                                 return GetDrawAddInfo(drawingIndex - sheetOffset);
                                             }
